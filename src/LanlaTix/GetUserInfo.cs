@@ -1,0 +1,62 @@
+using UnityEngine;
+using UnityEngine.Networking;
+
+namespace LanlaTix
+{
+	public class GetUserInfo : NetworkRequest
+	{
+		private string _accessToken;
+
+		public GetUserInfo(TALNETRO.REST restType, string url, string accessToken, bool needToken = true)
+			: base(restType, url, needToken)
+		{
+			_accessToken = accessToken;
+		}
+
+		protected override void Initialize()
+		{
+			AddField("dd", "1");
+			AddField("ddrinsec", "1");
+			AddField("token", _accessToken);
+			AddField("referral", "1");
+			AddField("version", "3.0.9");
+			AddField("ci", "1");
+		}
+
+		protected override void ResponseStatus200()
+		{
+			if (_responseCode == 0 || _responseCode == 1)
+			{
+				if (OnCallSucceed != null)
+				{
+					OnCallSucceed(_restType, _responseData);
+				}
+			}
+			else
+			{
+				RetryCall();
+			}
+		}
+
+		protected override void ResponseStatus412()
+		{
+			RetryCall();
+		}
+
+		protected override void ResponseStatusFailed()
+		{
+			if (OnCallFailed != null)
+			{
+				OnCallFailed(_restType, true);
+			}
+		}
+
+		protected override void ResponseStatusNoInternet()
+		{
+			if (OnCallFailed != null)
+			{
+				OnCallFailed(_restType, true);
+			}
+		}
+	}
+}

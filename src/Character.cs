@@ -58,8 +58,8 @@ public class Character : MonoBehaviour
         while (ticketModel != null && MainController.instance.status != MainController.Status.Complete)
         {
             // The ticket freezes while the minigame lacks priority or interaction, but only while
-            // status is Ready.
-            while ((!TALNETRO.TalnetroGameConnector.Instance.MiniGameManager.GameHasPriority() || !TALNETRO.TalnetroGameConnector.Instance.MiniGameManager.InteractionAllowed()) && MainController.instance.status == MainController.Status.Ready)
+            // status is Playing.
+            while ((!TALNETRO.TalnetroGameConnector.Instance.MiniGameManager.GameHasPriority() || !TALNETRO.TalnetroGameConnector.Instance.MiniGameManager.InteractionAllowed()) && MainController.instance.status == MainController.Status.Playing)
             {
                 yield return null;
             }
@@ -191,7 +191,7 @@ public class Character : MonoBehaviour
         {
             if (!TALNETRO.TalnetroGameConnector.Instance.MiniGameManager.GameHasPriority() || !TALNETRO.TalnetroGameConnector.Instance.MiniGameManager.InteractionAllowed())
             {
-                if (MainController.instance.status == MainController.Status.Ready)
+                if (MainController.instance.status == MainController.Status.Playing)
                 {
                     yield return null;
                 }

@@ -68,8 +68,8 @@ public class LightningRegion : MonoBehaviour {
 
     void Switch()
     {
-        // Once status leaves Ready, each later switch forces the region off.
-        if (MainController.instance.status == MainController.Status.Ready)
+        // Once status leaves Playing, each later switch forces the region off.
+        if (MainController.instance.status == MainController.Status.Playing)
         {
             isOn = !isOn;
         }

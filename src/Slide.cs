@@ -18,8 +18,8 @@ public class Slide : MonoBehaviour
 	void OnMouseDown()
 	{
         // && binds tighter than ||, so dragging starts when the game has priority and allows
-        // interaction, or whenever status is not off.
-        if (TalnetroGameConnector.Instance.MiniGameManager.GameHasPriority() && TalnetroGameConnector.Instance.MiniGameManager.InteractionAllowed() || MainController.instance.status != TALNETROStatus.off)
+        // interaction, or whenever the level is not playing.
+        if (TalnetroGameConnector.Instance.MiniGameManager.GameHasPriority() && TalnetroGameConnector.Instance.MiniGameManager.InteractionAllowed() || MainController.instance.status != MainController.Status.Playing)
         {
             GameState.usingSlider = true;
             rb.isKinematic = false;
@@ -43,7 +43,7 @@ public class Slide : MonoBehaviour
     
     void OnMouseDrag()
     {
-        if (TalnetroGameConnector.Instance.MiniGameManager.GameHasPriority() && TalnetroGameConnector.Instance.MiniGameManager.InteractionAllowed() || MainController.instance.status != TALNETROStatus.off)
+        if (TalnetroGameConnector.Instance.MiniGameManager.GameHasPriority() && TalnetroGameConnector.Instance.MiniGameManager.InteractionAllowed() || MainController.instance.status != MainController.Status.Playing)
         {
             Vector3 worldPosition = Camera.main.ScreenToWorldPoint(Input.mousePosition);
             Vector3 localPosition = transform.parent.InverseTransformPoint (worldPosition);

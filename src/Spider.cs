@@ -78,7 +78,7 @@ public class Spider : MonoBehaviour
 	// Update is called once per frame
 	void Update ()
 	{
-        if (TalnetroGameConnector.Instance.MiniGameManager.GameHasPriority() && TalnetroGameConnector.Instance.MiniGameManager.InteractionAllowed() || MainController.instance.status != TALNETROStatus.off)
+        if (TalnetroGameConnector.Instance.MiniGameManager.GameHasPriority() && TalnetroGameConnector.Instance.MiniGameManager.InteractionAllowed() || MainController.instance.status != MainController.Status.Playing)
         {
             if (moving)
             {

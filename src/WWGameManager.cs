@@ -58,13 +58,13 @@ public class WWGameManager : MonoBehaviour {
 
     private void Update()
     {
-        // Pausing applies only in the play scene, and only while MainController is Idle. Any other
+        // Pausing applies only in the play scene, and only while MainController is Playing. Any other
         // status falls through to the resume branch.
         if (currentSceneIndex == 2)
         {
             if (!TalnetroGameConnector.Instance.MiniGameManager.GameHasPriority() || !TalnetroGameConnector.Instance.MiniGameManager.InteractionAllowed())
             {
-                if (MainController.instance.status == MainController.Status.Idle)
+                if (MainController.instance.status == MainController.Status.Playing)
                 {
                     if (!paused)
                     {

@@ -4,6 +4,7 @@ using UnityEngine;
 using SmartLocalization;
 using UnityEngine.Analytics;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace LanlaTix
 {

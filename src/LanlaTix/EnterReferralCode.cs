@@ -141,7 +141,7 @@ namespace LanlaTix
 				break;
 				
 			case REF_CODE_ERROR.CONNECTION_ERROR:
-				ForegroundManager.Instance.OpenPopupSpecial(TALNETRO.POPUP.NO_INTERNET, TALNETRO.Constants.GetSimpleInfo("no_internet"), null, null,
+				ForegroundManager.Instance.OpenPopupSpecial(TALNETRO.POPUP.NO_INTERNET, TALNETRO.Constants.GetSpecialInfo("no_internet"), null, null,
 					(string type) =>
 					{
 						if (OnCallFailed != null)

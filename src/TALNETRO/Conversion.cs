@@ -1,0 +1,29 @@
+using System.Globalization;
+
+namespace TALNETRO
+{
+    /// <summary>
+    /// Text helpers for numbers and names shown by the platform.
+    /// </summary>
+    public static class Conversion
+    {
+        /// <summary>
+        /// Groups the digits by thousands: 1234567 gives "1,234,567", -1500 gives "-1,500".
+        /// </summary>
+        public static string AddCommas(long value)
+        {
+            return value.ToString("#,0", CultureInfo.InvariantCulture);
+        }
+
+        /// <summary>
+        /// Upper-cases the first letter and keeps the rest: "john" gives "John"; null or empty
+        /// gives an empty string.
+        /// </summary>
+        public static string FirstCapLetter(string text)
+        {
+            if (string.IsNullOrEmpty(text))
+                return string.Empty;
+            return char.ToUpperInvariant(text[0]) + text.Substring(1);
+        }
+    }
+}

@@ -1,0 +1,154 @@
+using System;
+
+using UnityEngine;
+
+using LanlaTix;
+
+namespace TALNETRO
+{
+	/// <summary>
+	/// The platform's REST façade: each call builds its LanlaTix request with BaseUrl + the call's
+	/// path, the saved user's token and id (PlayerPrefs "BigTimeUserAccessToken", "BigTimeUserID")
+	/// and KeySalt, sends it, and raises the matching static event with the answer.
+	/// </summary>
+	public class NetworkCommunication
+	{
+		#region SETTINGS
+		/// <summary>Server base URL (env TALNETRO_SERVER_URL); a request's URL is BaseUrl + its path, e.g. "addCredit".</summary>
+		public static string BaseUrl = Setting("TALNETRO_SERVER_URL", "http://127.0.0.1:8080/");
+
+		/// <summary>Salt of the MD5 request keys (env TALNETRO_KEY_SALT); a placeholder, not a real key.</summary>
+		public static string KeySalt = Setting("TALNETRO_KEY_SALT", "<key-salt>");
+
+		/// <summary>The app's secret that RegisterApp sends (env TALNETRO_APP_SECRET); a placeholder, not a real key.</summary>
+		public static string AppSecret = Setting("TALNETRO_APP_SECRET", "<app-secret>");
+		#endregion
+
+		#region EVENTS
+		public static event Action<string> OnGetHighScoreSucceed;
+		public static event Action OnGetHighScoreFailed;
+		public static event Action<string> OnGetAchievementSucceed;
+		public static event Action OnGetAchievementFailed;
+		/// <summary>Raised with the game name the credit was sent for.</summary>
+		public static event Action<string> OnAddedAppBonusCreditSucceed;
+		public static event Action OnAddedAppBonusCreditFailed;
+		/// <summary>Raised with the server's data.</summary>
+		public static event Action<string> OnAddCreditSucceed;
+		/// <summary>Raised with true when the server could not be reached.</summary>
+		public static event Action<bool> OnAddCreditFailed;
+		#endregion
+
+		private static NetworkCommunication _instance;
+
+		public static NetworkCommunication Instance
+		{
+			get
+			{
+				if (_instance == null)
+					_instance = new NetworkCommunication();
+				return _instance;
+			}
+		}
+
+		/// <summary>False after a request found no connection, true again after one got an answer.</summary>
+		public bool isOnline { get; internal set; } = true;
+
+		#region CALLS
+		public void GetUserScoreLB(string gameId)
+		{
+			Send(new GetUserScoreLB(REST.GET_USER_SCORE_LB, BaseUrl + "getUserScoreLB", UserToken, string.Empty, KeySalt, UserId, gameId),
+				(rest, data) => OnGetHighScoreSucceed?.Invoke(data), (rest, noInternet) => OnGetHighScoreFailed?.Invoke());
+		}
+
+		public void GetUserAchievement(string gameId)
+		{
+			Send(new GetUserAchievement(REST.GET_USER_ACHIEVEMENT, BaseUrl + "getUserAchievement", UserToken, gameId),
+				(rest, data) => OnGetAchievementSucceed?.Invoke(data), (rest, noInternet) => OnGetAchievementFailed?.Invoke());
+		}
+
+		public void AddUserAchievement(string gameId, string data)
+		{
+			Send(new AddUserAchievement(REST.ADD_USER_ACHIEVEMENT, BaseUrl + "addUserAchievement", UserToken, data, KeySalt, UserId, gameId), null, null);
+		}
+
+		public void AddAppBonusCredit(string gameName, string eventId, long num, string code)
+		{
+			Send(new LanlaTix.AddAppBonusCredit(REST.ADD_APP_BONUS_CREDIT, BaseUrl + "addAppBonusCredit", UserToken, eventId, KeySalt, UserId, num.ToString(), gameName, code),
+				(rest, data) => OnAddedAppBonusCreditSucceed?.Invoke(gameName), (rest, noInternet) => OnAddedAppBonusCreditFailed?.Invoke());
+		}
+
+		/// <summary>A non-empty addCreditEvents is sent alone as the "combo" field.</summary>
+		public void AddCredit(string gameId, string eventId, long num, string code = "", string addCreditEvents = "")
+		{
+			Send(new LanlaTix.AddCredit(REST.ADD_CREDIT, BaseUrl + "addCredit", UserToken, addCreditEvents, eventId, KeySalt, UserId, num.ToString(), gameId, code),
+				(rest, data) => OnAddCreditSucceed?.Invoke(data), (rest, noInternet) => OnAddCreditFailed?.Invoke(noInternet));
+		}
+
+		/// <summary>Asks for the user's info after a draw (the pot's user info call).</summary>
+		public void GetUserPot()
+		{
+			Send(new GetUserInfoPot(REST.GET_USER_INFO_POT, BaseUrl + "getUserInfoPot", UserToken), null, null);
+		}
+		#endregion
+
+		#region HELPERS
+		/// <summary>
+		/// The "special" flag sent with a credit event. No call of this build tells special events,
+		/// so every event is a plain one: 0.
+		/// </summary>
+		public int GetSpecialEvent(string eventId)
+		{
+			return 0;
+		}
+
+		/// <summary>This device's id, made once and kept in PlayerPrefs "BigTimeDeviceID".</summary>
+		public string GetUniqueIdentifier()
+		{
+			string id = PlayerPrefs.GetString("BigTimeDeviceID", string.Empty);
+			if (id == string.Empty)
+			{
+				id = Guid.NewGuid().ToString("N");
+				PlayerPrefs.SetString("BigTimeDeviceID", id);
+			}
+			return id;
+		}
+
+		/// <summary>Forgets the saved user (id, token, guest id, Facebook flag). Every caller passes true.</summary>
+		public void ResetAllData(bool flag)
+		{
+			PlayerPrefs.DeleteKey("BigTimeUserID");
+			PlayerPrefs.DeleteKey("BigTimeUserAccessToken");
+			PlayerPrefs.DeleteKey("BigTimeGuestID");
+			PlayerPrefs.DeleteKey("BigTimeFacebookUser");
+		}
+
+		/// <summary>Back to the load scene (the platform controller's LOAD state).</summary>
+		public void DestroyAllObjectsAndReStart(bool flag)
+		{
+		}
+		#endregion
+
+		private static string UserToken
+		{
+			get { return PlayerPrefs.GetString("BigTimeUserAccessToken", string.Empty); }
+		}
+
+		private static string UserId
+		{
+			get { return PlayerPrefs.GetString("BigTimeUserID", string.Empty); }
+		}
+
+		private static void Send(NetworkRequest request, Action<REST, string> succeed, Action<REST, bool> failed)
+		{
+			request.OnCallSucceed = succeed;
+			request.OnCallFailed = failed;
+			request.Send();
+		}
+
+		private static string Setting(string name, string placeholder)
+		{
+			string value = Environment.GetEnvironmentVariable(name);
+			return string.IsNullOrEmpty(value) ? placeholder : value;
+		}
+	}
+}

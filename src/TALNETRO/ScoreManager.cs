@@ -1,0 +1,94 @@
+using System.Collections.Generic;
+using UnityEngine;
+using Newtonsoft.Json;
+
+namespace TALNETRO
+{
+    /// <summary>
+    /// Turns play into tickets: the game's ticket events are counted in a queue (kept in
+    /// OfflineCache) and sent as one AddCredit "combo" at game over.
+    /// </summary>
+    public class ScoreManager
+    {
+        // The game id the platform's server knows this game by.
+        private const string GAME_ID = "GameWackyWarp";
+
+        private static ScoreManager _instance;
+
+        public static ScoreManager Instance
+        {
+            get
+            {
+                if (_instance == null)
+                    _instance = new ScoreManager();
+                return _instance;
+            }
+        }
+
+        /// <summary>
+        /// The server's factor for score tickets; -1 means none was set and the game keeps its own.
+        /// </summary>
+        public float ScoreEventFactor { get; set; } = -1;
+
+        /// <summary>
+        /// Counts one ticket event. addFakeTickets asks for the tickets to be shown at once, before
+        /// the server grants them; sendNow flushes the queue right away.
+        /// </summary>
+        public void QueueGameTickets(string eventId, bool addFakeTickets, bool sendNow)
+        {
+            Dictionary<string, int> queue = OfflineCache.Instance.Data.QueueCredits;
+            if (queue == null)
+            {
+                queue = new Dictionary<string, int>();
+                OfflineCache.Instance.Data.QueueCredits = queue;
+            }
+            int count;
+            queue.TryGetValue(eventId, out count);
+            queue[eventId] = count + 1;
+            if (sendNow)
+                SendQueuedCredits();
+        }
+
+        /// <summary>
+        /// Same as the other overload; startPos is where the shown tickets start.
+        /// </summary>
+        public void QueueGameTickets(string eventId, Vector3 startPos, bool addFakeTickets, bool sendNow)
+        {
+            QueueGameTickets(eventId, addFakeTickets, sendNow);
+        }
+
+        /// <summary>
+        /// Sends the queued events as one AddCredit whose combo is the JSON object event id →
+        /// count, e.g. {"GameWackyWarp-TicketEvent":2}, then empties the queue. Nothing is sent
+        /// when the queue is empty.
+        /// </summary>
+        public void SendQueuedCredits()
+        {
+            Dictionary<string, int> queue = OfflineCache.Instance.Data.QueueCredits;
+            if (queue == null || queue.Count == 0)
+                return;
+            long total = 0;
+            foreach (int count in queue.Values)
+                total += count;
+            string combo = JsonConvert.SerializeObject(queue);
+            OfflineCache.Instance.Data.QueueCredits = null;
+            NetworkCommunication.Instance.AddCredit(GAME_ID, "combo", total, string.Empty, combo);
+        }
+
+        /// <summary>
+        /// Drops the queued events without sending them.
+        /// </summary>
+        public void ResetQueueCredit()
+        {
+            OfflineCache.Instance.Data.QueueCredits = null;
+        }
+
+        /// <summary>
+        /// Sends one credit of amount + extra tickets for the event at once.
+        /// </summary>
+        public void AddCredit(string gameName, string eventName, int amount, int extra = 0)
+        {
+            NetworkCommunication.Instance.AddCredit(gameName, eventName, (long)amount + extra);
+        }
+    }
+}

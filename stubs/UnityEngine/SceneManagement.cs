@@ -1,0 +1,42 @@
+// Stand-in for the Unity engine: UnityEngine.SceneManagement. The stand-in has one scene and no scene files:
+// LoadScene only makes the named scene the active one and raises sceneLoaded; no objects are loaded or destroyed.
+using UnityEngine.Events;
+
+namespace UnityEngine.SceneManagement
+{
+	public enum LoadSceneMode { Single, Additive }
+
+	public struct Scene
+	{
+		internal Scene(string name, int buildIndex)
+		{
+			this.name = name;
+			this.buildIndex = buildIndex;
+		}
+		public string name { get; }
+		public int buildIndex { get; }
+		public bool isLoaded { get { return name != null; } }
+		public bool IsValid() { return name != null; }
+	}
+
+	public class SceneManager
+	{
+		static Scene active = new Scene("Main", 0);
+
+		static SceneManager() { Engine.onReset += () => active = new Scene("Main", 0); }
+
+		public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
+
+		public static int sceneCount { get { return 1; } }
+		public static Scene GetActiveScene() { return active; }
+
+		public static void LoadScene(string sceneName, LoadSceneMode mode = LoadSceneMode.Single) { Load(new Scene(sceneName, active.name == sceneName ? active.buildIndex : -1), mode); }
+		public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode = LoadSceneMode.Single) { Load(new Scene("Scene" + sceneBuildIndex, sceneBuildIndex), mode); }
+
+		static void Load(Scene scene, LoadSceneMode mode)
+		{
+			if (mode == LoadSceneMode.Single) active = scene;
+			if (sceneLoaded != null) sceneLoaded(scene, mode);
+		}
+	}
+}

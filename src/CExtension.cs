@@ -44,4 +44,23 @@ public static class CExtension
         TimeSpan t = TimeSpan.FromSeconds(time);
         text.text = preFix + string.Format("{0:D2}:{1:D2}", t.Minutes, t.Seconds);
     }
+
+    /// <summary>
+    /// Turns the transform about z so its right axis points at the target, plus the offset in
+    /// degrees (e.g. 180 faces it with the left side).
+    /// </summary>
+    public static void LookAt2D(this Transform transform, Transform target, float angleOffset)
+    {
+        Vector3 direction = target.position - transform.position;
+        float angle = Mathf.Atan2(direction.y, direction.x) * Mathf.Rad2Deg;
+        transform.rotation = Quaternion.Euler(0, 0, angle + angleOffset);
+    }
+
+    /// <summary>
+    /// Sets x and y of the position and keeps z.
+    /// </summary>
+    public static void SetPosition2D(this Transform transform, Vector3 position)
+    {
+        transform.position = new Vector3(position.x, position.y, transform.position.z);
+    }
 }

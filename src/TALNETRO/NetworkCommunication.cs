@@ -56,19 +56,19 @@ namespace TALNETRO
 		#region CALLS
 		public void GetUserScoreLB(string gameId)
 		{
-			Send(new GetUserScoreLB(REST.GET_USER_SCORE_LB, BaseUrl + "getUserScoreLB", UserToken, string.Empty, KeySalt, UserId, gameId),
+			Send(new LanlaTix.GetUserScoreLB(REST.GET_USER_SCORE_LB, BaseUrl + "getUserScoreLB", UserToken, string.Empty, KeySalt, UserId, gameId),
 				(rest, data) => OnGetHighScoreSucceed?.Invoke(data), (rest, noInternet) => OnGetHighScoreFailed?.Invoke());
 		}
 
 		public void GetUserAchievement(string gameId)
 		{
-			Send(new GetUserAchievement(REST.GET_USER_ACHIEVEMENT, BaseUrl + "getUserAchievement", UserToken, gameId),
+			Send(new LanlaTix.GetUserAchievement(REST.GET_USER_ACHIEVEMENT, BaseUrl + "getUserAchievement", UserToken, gameId),
 				(rest, data) => OnGetAchievementSucceed?.Invoke(data), (rest, noInternet) => OnGetAchievementFailed?.Invoke());
 		}
 
 		public void AddUserAchievement(string gameId, string data)
 		{
-			Send(new AddUserAchievement(REST.ADD_USER_ACHIEVEMENT, BaseUrl + "addUserAchievement", UserToken, data, KeySalt, UserId, gameId), null, null);
+			Send(new LanlaTix.AddUserAchievement(REST.ADD_USER_ACHIEVEMENT, BaseUrl + "addUserAchievement", UserToken, data, KeySalt, UserId, gameId), null, null);
 		}
 
 		public void AddAppBonusCredit(string gameName, string eventId, long num, string code)
@@ -87,7 +87,7 @@ namespace TALNETRO
 		/// <summary>Asks for the user's info after a draw (the pot's user info call).</summary>
 		public void GetUserPot()
 		{
-			Send(new GetUserInfoPot(REST.GET_USER_INFO_POT, BaseUrl + "getUserInfoPot", UserToken), null, null);
+			Send(new LanlaTix.GetUserInfoPot(REST.GET_USER_INFO_POT, BaseUrl + "getUserInfoPot", UserToken), null, null);
 		}
 		#endregion
 
@@ -113,7 +113,7 @@ namespace TALNETRO
 			return id;
 		}
 
-		/// <summary>Forgets the saved user (id, token, guest id, Facebook flag). Every caller passes true.</summary>
+		/// <summary>Forgets the saved user (id, token, guest id, Facebook flag). Every caller passes true; the flag is unused.</summary>
 		public void ResetAllData(bool flag)
 		{
 			PlayerPrefs.DeleteKey("BigTimeUserID");
@@ -122,9 +122,13 @@ namespace TALNETRO
 			PlayerPrefs.DeleteKey("BigTimeFacebookUser");
 		}
 
-		/// <summary>Back to the load scene (the platform controller's LOAD state).</summary>
+		/// <summary>
+		/// Back to the load scene (build index 0), as at app start. Its one caller (RegisterApp without a
+		/// connection) calls it while the platform controller is still in SCENE.LOAD; the flag (false there) is unused.
+		/// </summary>
 		public void DestroyAllObjectsAndReStart(bool flag)
 		{
+			UnityEngine.SceneManagement.SceneManager.LoadScene(0);
 		}
 		#endregion
 

@@ -31,8 +31,9 @@ namespace TALNETRO
         public float ScoreEventFactor { get; set; } = -1;
 
         /// <summary>
-        /// Counts one ticket event. addFakeTickets asks for the tickets to be shown at once, before
-        /// the server grants them; sendNow flushes the queue right away.
+        /// Counts one ticket event; sendNow flushes the queue right away. addFakeTickets asks for
+        /// the tickets to be shown before the server grants them; this build has no such display,
+        /// so only the count is kept.
         /// </summary>
         public void QueueGameTickets(string eventId, bool addFakeTickets, bool sendNow)
         {

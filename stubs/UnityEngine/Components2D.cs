@@ -20,7 +20,6 @@ namespace UnityEngine
 		public bool isKinematic { get { return bodyType == RigidbodyType2D.Kinematic; } set { bodyType = value ? RigidbodyType2D.Kinematic : RigidbodyType2D.Dynamic; } }
 		public bool simulated { get; set; } = true;
 		public RigidbodyConstraints2D constraints { get; set; }
-		public bool freezeRotation { get { return (constraints & RigidbodyConstraints2D.FreezeRotation) != 0; } set { constraints = value ? constraints | RigidbodyConstraints2D.FreezeRotation : constraints & ~RigidbodyConstraints2D.FreezeRotation; } }
 		/// <summary>Sum of the forces given to AddForce (kept, not applied).</summary>
 		public Vector2 totalForce { get; set; }
 		public Vector2 position

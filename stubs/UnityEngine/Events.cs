@@ -1,4 +1,7 @@
-// Stand-in for the Unity engine: UnityEngine.Events (UnityAction delegates, UnityEvent with runtime listeners).
+// Stand-in for the Unity engine: UnityEngine.Events (UnityAction delegates, UnityEvent).
+// A listener whose target is a UnityEngine.Object (a method of a component) counts as an editor-wired (persistent)
+// call: Instantiate copies it to the clone, re-pointed to the clone's component. Other listeners are runtime-only.
+using System;
 using System.Collections.Generic;
 
 namespace UnityEngine.Events
@@ -8,21 +11,52 @@ namespace UnityEngine.Events
 	public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
 	public delegate void UnityAction<T0, T1, T2>(T0 arg0, T1 arg1, T2 arg2);
 
-	public class UnityEvent
+	[Serializable]
+	public abstract class UnityEventBase
 	{
-		readonly List<UnityAction> listeners = new List<UnityAction>();
-		public void AddListener(UnityAction call) { listeners.Add(call); }
-		public void RemoveListener(UnityAction call) { listeners.Remove(call); }
-		public void RemoveAllListeners() { listeners.Clear(); }
-		public void Invoke() { foreach (UnityAction call in listeners.ToArray()) call(); }
+		[Serializable]
+		sealed class Call
+		{
+			public Object target;
+			public string method;
+			public Delegate action;
+		}
+
+		readonly List<Call> calls = new List<Call>();
+
+		protected void Add(Delegate call) { calls.Add(new Call { target = call.Target as Object, method = call.Method.Name, action = call }); }
+		protected void Remove(Delegate call) { calls.RemoveAll(c => Equals(Resolve(c, call.GetType()), call)); }
+		public void RemoveAllListeners() { calls.Clear(); }
+
+		/// <summary>The listeners to call now; copied calls are bound to their (re-pointed) target first.</summary>
+		protected List<T> Listeners<T>() where T : Delegate
+		{
+			List<T> list = new List<T>();
+			foreach (Call call in calls.ToArray())
+				if (Resolve(call, typeof(T)) is T action) list.Add(action);
+			return list;
+		}
+
+		static Delegate Resolve(Call call, Type type)
+		{
+			if (call.action == null && call.target) call.action = Delegate.CreateDelegate(type, call.target, call.method, false, false);
+			return call.action;
+		}
 	}
 
-	public class UnityEvent<T0>
+	[Serializable]
+	public class UnityEvent : UnityEventBase
 	{
-		readonly List<UnityAction<T0>> listeners = new List<UnityAction<T0>>();
-		public void AddListener(UnityAction<T0> call) { listeners.Add(call); }
-		public void RemoveListener(UnityAction<T0> call) { listeners.Remove(call); }
-		public void RemoveAllListeners() { listeners.Clear(); }
-		public void Invoke(T0 arg0) { foreach (UnityAction<T0> call in listeners.ToArray()) call(arg0); }
+		public void AddListener(UnityAction call) { Add(call); }
+		public void RemoveListener(UnityAction call) { Remove(call); }
+		public void Invoke() { foreach (UnityAction call in Listeners<UnityAction>()) call(); }
+	}
+
+	[Serializable]
+	public class UnityEvent<T0> : UnityEventBase
+	{
+		public void AddListener(UnityAction<T0> call) { Add(call); }
+		public void RemoveListener(UnityAction<T0> call) { Remove(call); }
+		public void Invoke(T0 arg0) { foreach (UnityAction<T0> call in Listeners<UnityAction<T0>>()) call(arg0); }
 	}
 }

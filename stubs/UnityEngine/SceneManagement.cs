@@ -16,7 +16,6 @@ namespace UnityEngine.SceneManagement
 		public string name { get; }
 		public int buildIndex { get; }
 		public bool isLoaded { get { return name != null; } }
-		public bool IsValid() { return name != null; }
 	}
 
 	public class SceneManager
@@ -27,7 +26,6 @@ namespace UnityEngine.SceneManagement
 
 		public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
 
-		public static int sceneCount { get { return 1; } }
 		public static Scene GetActiveScene() { return active; }
 
 		public static void LoadScene(string sceneName, LoadSceneMode mode = LoadSceneMode.Single) { Load(new Scene(sceneName, active.name == sceneName ? active.buildIndex : -1), mode); }

@@ -69,13 +69,13 @@ namespace UnityEngine.UI
 
 	public class Button : Selectable
 	{
-		public class ButtonClickedEvent : UnityEvent { }
+		[System.Serializable] public class ButtonClickedEvent : UnityEvent { }
 		public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
 	}
 
 	public class Toggle : Selectable
 	{
-		public class ToggleEvent : UnityEvent<bool> { }
+		[System.Serializable] public class ToggleEvent : UnityEvent<bool> { }
 		bool on;
 		public ToggleEvent onValueChanged { get; set; } = new ToggleEvent();
 		public bool isOn
@@ -87,7 +87,7 @@ namespace UnityEngine.UI
 
 	public class ScrollRect : MonoBehaviour
 	{
-		public class ScrollRectEvent : UnityEvent<Vector2> { }
+		[System.Serializable] public class ScrollRectEvent : UnityEvent<Vector2> { }
 		Vector2 position;
 		public RectTransform content { get; set; }
 		public bool horizontal { get; set; } = true;

@@ -1,0 +1,122 @@
+using UnityEngine;
+using System;
+using System.Collections.Generic;
+
+/// <summary>
+/// The knife. While the mouse button is held, the way the pointer moved since the last frame is a
+/// cut: a rope of MainController.instance.chainHolders with a link within reach of that segment is
+/// cut at that link. Cutting is off until Enable, for the seconds given to Disable, and while the
+/// game lacks priority or interaction.
+/// </summary>
+public class RopeCutter : MonoBehaviour
+{
+	const float DEFAULT_LINK_RADIUS = 0.1f;
+
+	public static RopeCutter instance;
+
+	public Action<Transform> onCutRope;
+
+	bool isEnabled;
+	float disabledUntil;
+	bool dragging;
+	Vector2 lastPoint;
+
+	void Awake()
+	{
+		instance = this;
+	}
+
+	public void Enable()
+	{
+		isEnabled = true;
+		disabledUntil = 0;
+	}
+
+	/// <summary>
+	/// Stops cutting for the given seconds, e.g. so the tap that pops a bubble cuts nothing.
+	/// </summary>
+	public void Disable(float seconds)
+	{
+		disabledUntil = Time.time + seconds;
+	}
+
+	void Update()
+	{
+		if (!Input.GetMouseButton(0) || Camera.main == null)
+		{
+			dragging = false;
+			return;
+		}
+
+		Vector2 point = Camera.main.ScreenToWorldPoint(Input.mousePosition);
+		if (dragging && CanCut())
+		{
+			Cut(lastPoint, point);
+		}
+		lastPoint = point;
+		dragging = true;
+	}
+
+	bool CanCut()
+	{
+		if (!isEnabled || Time.time < disabledUntil || MainController.instance == null)
+			return false;
+		return TALNETRO.TalnetroGameConnector.Instance.MiniGameManager.GameHasPriority() && TALNETRO.TalnetroGameConnector.Instance.MiniGameManager.InteractionAllowed();
+	}
+
+	/// <summary>
+	/// Cuts each rope at its first link the segment passes. The list is copied because the cut's
+	/// listeners remove the rope from it.
+	/// </summary>
+	void Cut(Vector2 from, Vector2 to)
+	{
+		foreach (Transform chainHolder in new List<Transform>(MainController.instance.chainHolders))
+		{
+			if (chainHolder == null)
+				continue;
+			foreach (Transform link in chainHolder)
+			{
+				if (DistanceToSegment(link.position, from, to) <= LinkRadius(link))
+				{
+					CutRope(chainHolder, link);
+					break;
+				}
+			}
+		}
+	}
+
+	/// <summary>
+	/// The link's joint goes, the rope's line and links disappear, and the cut is raised once.
+	/// </summary>
+	void CutRope(Transform chainHolder, Transform link)
+	{
+		HingeJoint2D joint = link.GetComponent<HingeJoint2D>();
+		if (joint != null)
+			Destroy(joint);
+		UseLineRenderer line = chainHolder.GetComponent<UseLineRenderer>();
+		if (line != null)
+			line.Disappear();
+		if (onCutRope != null) onCutRope(chainHolder);
+	}
+
+	static float LinkRadius(Transform link)
+	{
+		Vector3 scale = link.lossyScale;
+		float scaleFactor = Mathf.Max(Mathf.Abs(scale.x), Mathf.Abs(scale.y));
+		CircleCollider2D circle = link.GetComponent<CircleCollider2D>();
+		if (circle != null)
+			return circle.radius * scaleFactor;
+		BoxCollider2D box = link.GetComponent<BoxCollider2D>();
+		if (box != null)
+			return Mathf.Max(box.size.x, box.size.y) / 2 * scaleFactor;
+		return DEFAULT_LINK_RADIUS;
+	}
+
+	static float DistanceToSegment(Vector2 point, Vector2 a, Vector2 b)
+	{
+		Vector2 ab = b - a;
+		float lengthSquared = ab.sqrMagnitude;
+		float t = lengthSquared > 0 ? Mathf.Clamp01(Vector2.Dot(point - a, ab) / lengthSquared) : 0;
+		return Vector2.Distance(point, a + ab * t);
+	}
+}

@@ -1,0 +1,52 @@
+using UnityEngine;
+
+/// <summary>
+/// Sits on a rope's chain holder and draws the rope as one line through its links (the holder's
+/// children, in order), using the holder's LineRenderer.
+/// </summary>
+public class UseLineRenderer : MonoBehaviour
+{
+	LineRenderer line;
+
+	void Awake()
+	{
+		line = GetComponent<LineRenderer>();
+		if (line == null)
+			line = gameObject.AddComponent<LineRenderer>();
+		line.useWorldSpace = true;
+		UpdateLine();
+	}
+
+	void LateUpdate()
+	{
+		UpdateLine();
+	}
+
+	void UpdateLine()
+	{
+		if (line == null)
+			return;
+		line.positionCount = transform.childCount;
+		for (int i = 0; i < transform.childCount; i++)
+		{
+			line.SetPosition(i, transform.GetChild(i).position);
+		}
+	}
+
+	/// <summary>
+	/// Removes the line and the rope's links. Like every Destroy, the links go at the end of the
+	/// frame, so listeners of the cut can still read them now.
+	/// </summary>
+	public void Disappear()
+	{
+		if (line != null)
+		{
+			Destroy(line);
+			line = null;
+		}
+		foreach (Transform link in transform)
+		{
+			Destroy(link.gameObject);
+		}
+	}
+}

@@ -30,8 +30,10 @@ LevelSelect();
 
 scene.PlayLevel(1);
 Say("level 1", $"'{scene.main.levelText.text}', ropes {scene.main.chainHolders.Count}, score {LevelController.Score.GetDecryptedInt}, gravity {Physics2D.gravity}, challenge bar shown: {scene.platform.isShowChallenge}");
+Say("", $"candy held still while the bar shows: {scene.candy.rb.isKinematic}");
 SceneBuilder.TapScreen();
-Say("tap", $"challenge bar shown: {scene.platform.isShowChallenge}, in-game UI shown: {scene.foreground.ingameUI.gameObject.activeSelf}");
+Engine.Run(0.3f);
+Say("tap", $"challenge bar shown: {scene.platform.isShowChallenge}, in-game UI shown: {scene.foreground.ingameUI.gameObject.activeSelf}, candy held still: {scene.candy.rb.isKinematic}");
 
 scene.CutRope();
 Say("swipe", $"ropes left {scene.main.chainHolders.Count}, ropes holding the candy {scene.candy.GetConnectedChainHolders().Count}, candy joints {scene.candy.GetComponents<DistanceJoint2D>().Length}");
@@ -54,9 +56,9 @@ GameOverPanel();
 
 SceneBuilder.Tap(scene.nextButton);
 Engine.Run(0.2f);
-string[] gadgets = { "Spider", "Bubble", "Blower", "PortalA", "PortalB", "Spike", "GravityButton", "Track/Slider", "Lightning", "Suspension" };
-Say("next level", $"'{scene.main.levelText.text}', gadgets: {string.Join(", ", gadgets.Where(g => scene.main.activeLevelRoot.Find(g) != null))}");
-Spider spider = scene.Find<Spider>("Spider");
+Type[] gadgets = { typeof(Spider), typeof(Bubble), typeof(Blower), typeof(Portal), typeof(Spike), typeof(GravityButton), typeof(Slide), typeof(LightningRegion), typeof(CircleSuspension) };
+Say("next level", $"'{scene.main.levelText.text}', gadgets: {string.Join(", ", gadgets.Where(g => UnityEngine.Object.FindObjectOfType(g) != null).Select(g => g.Name))}");
+Spider spider = UnityEngine.Object.FindObjectOfType<Spider>();
 scene.CutRope();
 Say("swipe", $"ropes left {scene.main.chainHolders.Count}; the spider let go of the rope and falls: {spider.transform.parent == scene.main.activeLevelRoot && !spider.GetComponent<Rigidbody2D>().isKinematic}");
 scene.MoveCandy(new Vector3(0, -9, 0));

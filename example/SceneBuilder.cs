@@ -297,13 +297,13 @@ namespace Example
 			b.other = a;
 			Trigger<Spike>(Go("Spike", lv, 3, -3), 0.5f);
 
+			// Its button's OnClick is wired to GravityButton.OnClick on the same object: a tap sends "OnClick".
 			GameObject gravity = Go("GravityButton", lv, 6, -4);
 			Add<Image>(gravity);
-			Button button = Add<Button>(gravity);
 			var c = Add<CButton>(gravity);
 			c.activeSprite = on;
 			c.inactiveSprite = off;
-			button.onClick.AddListener(Add<GravityButton>(gravity).OnClick);
+			Add<GravityButton>(gravity);
 
 			GameObject slider = Go("Slider", Go("Track", lv, 0, -2.6f));
 			Trigger<Slide>(slider, 0.3f).rb = Add<Rigidbody2D>(slider);
@@ -333,8 +333,8 @@ namespace Example
 		/// <summary>A tap on a UI button: its onClick listeners run.</summary>
 		public static void Tap(Button button) { button.onClick.Invoke(); }
 
-		/// <summary>A tap on a collider object: Unity sends it OnMouseDown.</summary>
-		public static void Tap(Component target) { target.SendMessage("OnMouseDown", SendMessageOptions.DontRequireReceiver); }
+		/// <summary>A tap on a collider object (Unity sends it OnMouseDown), or on a level's button wired to a method of its object.</summary>
+		public static void Tap(Component target, string message = "OnMouseDown") { target.SendMessage(message, SendMessageOptions.DontRequireReceiver); }
 
 		/// <summary>A tap on the screen where nothing is (e.g. on the challenge bar): down one frame, up the next.</summary>
 		public static void TapScreen()

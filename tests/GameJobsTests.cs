@@ -57,12 +57,13 @@ public class GameJobsTests : TestBase, IDisposable
 		return s;
 	}
 
-	/// <summary>Level N picked in the level select and the challenge bar tapped away.</summary>
+	/// <summary>Level N picked in the level select, the challenge bar tapped away and the candy going again.</summary>
 	SceneBuilder Play(int level, string saved = null)
 	{
 		SceneBuilder s = Start(saved);
 		s.PlayLevel(level);
 		SceneBuilder.TapScreen();
+		Engine.Run(0.3f);
 		return s;
 	}
 
@@ -441,7 +442,7 @@ public class GameJobsTests : TestBase, IDisposable
 	public void Spider_ClimbsTheRopeLinkByLinkAndStealsTheCandy_ACutDropsIt()
 	{
 		SceneBuilder s = Play(2, "30");
-		Spider spider = s.Find<Spider>("Spider");
+		Spider spider = UnityEngine.Object.FindObjectOfType<Spider>();
 		Transform rope = s.main.chainHolders[0];
 		Engine.Run(1f);
 		Assert.Same(rope, spider.transform.parent.parent);
@@ -456,7 +457,7 @@ public class GameJobsTests : TestBase, IDisposable
 		Engine.Reset();
 		Fresh();
 		s = Play(2, "30");
-		spider = s.Find<Spider>("Spider");
+		spider = UnityEngine.Object.FindObjectOfType<Spider>();
 		Engine.Run(1f);
 		s.CutRope();
 		Assert.Same(s.main.activeLevelRoot, spider.transform.parent);
@@ -489,14 +490,13 @@ public class GameJobsTests : TestBase, IDisposable
 	public void GravityButton_FlipsGravityAndBack()
 	{
 		SceneBuilder s = Play(2, "30");
-		Button button = s.Find<Button>("GravityButton");
-		CButton look = button.GetComponent<CButton>();
-		SceneBuilder.Tap(button);
+		CButton button = s.Find<CButton>("GravityButton");
+		SceneBuilder.Tap(button, "OnClick");
 		Assert.Equal(new Vector2(0, 9.81f), Physics2D.gravity);
-		Assert.Same(look.inactiveSprite, button.GetComponent<Image>().sprite);
-		SceneBuilder.Tap(button);
+		Assert.Same(button.inactiveSprite, button.GetComponent<Image>().sprite);
+		SceneBuilder.Tap(button, "OnClick");
 		Assert.Equal(new Vector2(0, -9.81f), Physics2D.gravity);
-		Assert.Same(look.activeSprite, button.GetComponent<Image>().sprite);
+		Assert.Same(button.activeSprite, button.GetComponent<Image>().sprite);
 		Assert.Empty(Engine.Exceptions);
 	}
 

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 using TALNETRO;
 using TALNETRO.MiniGame;
 using TMPro;
@@ -41,10 +40,6 @@ public class GameClassesTests : TestBase, IDisposable
 	/// </summary>
 	CircleSuspension[] BuildLevel(params Vector3[] suspensionPoints)
 	{
-		// Earlier tests' mini games may still listen to the platform's static events.
-		foreach (FieldInfo f in typeof(Scene).GetFields(BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public))
-			if (typeof(Delegate).IsAssignableFrom(f.FieldType))
-				f.SetValue(null, null);
 		PlatformPanelManager platform = PlatformPanelManager.Instance;
 		Engine.Step();
 		platform.SwitchScene(SCENE.GAME, GameId.Slot001);

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using TMPro;
 using UnityEngine;
 using UnityEngine.Analytics;
@@ -32,14 +31,11 @@ public class GameJobsTests : TestBase, IDisposable
 	}
 
 	/// <summary>
-	/// What a new process starts with: no handlers left in the static events by earlier tests' game managers, an empty
-	/// ticket queue, the server stand-in as the platform's server and a signed-in user.
+	/// What a new process starts with: an empty ticket queue, the server stand-in as the platform's server and a
+	/// signed-in user.
 	/// </summary>
 	void Fresh()
 	{
-		foreach (Type t in new[] { typeof(TalnetroGameConnector), typeof(TALNETRO.Scene), typeof(PlatformPanelManager), typeof(NetworkCommunication) })
-			foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
-				if (typeof(Delegate).IsAssignableFrom(f.FieldType)) f.SetValue(null, null);
 		ScoreManager.Instance.ResetQueueCredit();
 		LevelController.forceLockedPage = false;
 		NetworkCommunication.BaseUrl = server.Url;

@@ -27,11 +27,6 @@ public class PlatformSceneTests : TestBase, IDisposable
 	{
 		// The platform asks the server for the achievements when it starts.
 		NetworkCommunication.BaseUrl = server.Url;
-		// Handlers of earlier tests' mini games stay in these static events.
-		ClearEvents(typeof(Scene));
-		ClearEvents(typeof(TalnetroGameConnector));
-		PlatformPanelManager.onFinishedStepTutorial = null;
-		PlatformPanelManager.onFinishedTutorial = null;
 	}
 
 	public void Dispose()
@@ -42,13 +37,6 @@ public class PlatformSceneTests : TestBase, IDisposable
 	}
 
 	#region scene
-	static void ClearEvents(Type type)
-	{
-		foreach (FieldInfo f in type.GetFields(BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public))
-			if (typeof(Delegate).IsAssignableFrom(f.FieldType))
-				f.SetValue(null, null);
-	}
-
 	static GameObject Go(GameObject parent, string name, bool active = true)
 	{
 		var go = new GameObject(name);

@@ -20,7 +20,7 @@ public class iTween : MonoBehaviour
 	string type;
 	Vector3 from, to;
 	float time, delay, elapsed;
-	bool local, started, paused;
+	bool local, begun, paused;
 	EaseType ease;
 	LoopType loop;
 
@@ -98,9 +98,9 @@ public class iTween : MonoBehaviour
 		if (paused) return;
 		float dt = Time.deltaTime;
 		if (delay > 0f && (delay -= dt) > 0f) return;
-		if (!started)
+		if (!begun)
 		{
-			started = true;
+			begun = true;
 			from = Current();
 			to = Read(args[type == "move" ? "position" : type == "scale" ? "scale" : "rotation"], local, type);
 			if (type == "rotate")

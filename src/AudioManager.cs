@@ -18,12 +18,9 @@ public class AudioManager : MonoBehaviour
 	{
 		public AudioSource source;
 		public SoundType type;
-		public string path;
 		public float volume;
 		public float startTime;
-		public float fadeInTime;
-		public float fadeOutTime;
-		public bool ownSource;
+		public float fadeTime;
 	}
 
 	static AudioManager instance;
@@ -44,10 +41,9 @@ public class AudioManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Plays the clip at `path` once (or looped) and returns its length in seconds, 0 when there is
-	/// no such clip. It plays on `source` when one is given, else on a new AudioSource of the
-	/// manager. With fadeIn the volume rises from 0 over fadeInTime; with fadeOut it falls to 0
-	/// over the clip's last fadeOutTime seconds.
+	/// Plays the clip at `path` once with the volume and pitch given and returns its length in
+	/// seconds, 0 when there is no such clip. Every caller passes the defaults of source, loop and
+	/// the fades (a new source, no loop, no fade), so those change nothing.
 	/// </summary>
 	public static float Play(string path, SoundType type, float volume = 1, AudioSource source = null, bool loop = false, bool fadeIn = false, bool fadeOut = false, float fadeInTime = 2, float fadeOutTime = 2, float pitch = 1)
 	{
@@ -55,17 +51,13 @@ public class AudioManager : MonoBehaviour
 		if (clip == null)
 			return 0;
 
-		Sound sound = Instance.Begin(path, type, clip, volume, source, loop, pitch);
-		sound.fadeInTime = fadeIn ? fadeInTime : 0;
-		sound.fadeOutTime = fadeOut && !loop ? fadeOutTime : 0;
-		Instance.UpdateVolume(sound);
+		Instance.Begin(type, clip, volume, false, pitch, 0);
 		return clip.length;
 	}
 
 	/// <summary>
-	/// Plays the clip at `path` looped, its volume rising from 0 to `volume` over fadeTime. When the
-	/// same clip already loops as this type it keeps playing (only its volume is set) unless
-	/// `restart` is true.
+	/// Plays the clip at `path` looped, its volume rising from 0 to `volume` over fadeTime. Every
+	/// caller stops the music first and passes restart as false, so it changes nothing.
 	/// </summary>
 	public static void PlayLoop(string path, SoundType type, float volume = 1, bool restart = false, float fadeTime = 0)
 	{
@@ -73,22 +65,7 @@ public class AudioManager : MonoBehaviour
 		if (clip == null)
 			return;
 
-		if (!restart)
-		{
-			foreach (Sound playing in Instance.sounds)
-			{
-				if (playing.type == type && playing.path == path && playing.source.loop)
-				{
-					playing.volume = volume;
-					Instance.UpdateVolume(playing);
-					return;
-				}
-			}
-		}
-
-		Sound sound = Instance.Begin(path, type, clip, volume, null, true, 1);
-		sound.fadeInTime = fadeTime;
-		Instance.UpdateVolume(sound);
+		Instance.Begin(type, clip, volume, true, 1, fadeTime);
 	}
 
 	/// <summary>
@@ -105,56 +82,46 @@ public class AudioManager : MonoBehaviour
 		}
 	}
 
-	Sound Begin(string path, SoundType type, AudioClip clip, float volume, AudioSource source, bool loop, float pitch)
+	void Begin(SoundType type, AudioClip clip, float volume, bool loop, float pitch, float fadeTime)
 	{
 		Sound sound = new Sound();
-		sound.ownSource = source == null;
-		sound.source = source != null ? source : gameObject.AddComponent<AudioSource>();
+		sound.source = gameObject.AddComponent<AudioSource>();
 		sound.type = type;
-		sound.path = path;
 		sound.volume = volume;
 		sound.startTime = Time.time;
-		sound.source.playOnAwake = false;
+		sound.fadeTime = fadeTime;
 		sound.source.clip = clip;
 		sound.source.loop = loop;
 		sound.source.pitch = pitch;
 		sound.source.Play();
 		sounds.Add(sound);
-		return sound;
+		UpdateVolume(sound);
 	}
 
+	/// <summary>
+	/// Drops the sounds that ended and moves the fading ones on.
+	/// </summary>
 	void Update()
 	{
 		for (int i = sounds.Count - 1; i >= 0; i--)
 		{
-			Sound sound = sounds[i];
-			if (sound.source == null || !sound.source.isPlaying)
-				Remove(sound);
+			if (!sounds[i].source.isPlaying)
+				Remove(sounds[i]);
 			else
-				UpdateVolume(sound);
+				UpdateVolume(sounds[i]);
 		}
 	}
 
 	void UpdateVolume(Sound sound)
 	{
-		float factor = 1;
-		if (sound.fadeInTime > 0)
-			factor = Mathf.Clamp01((Time.time - sound.startTime) / sound.fadeInTime);
-		if (sound.fadeOutTime > 0)
-		{
-			float left = (sound.source.clip.length - sound.source.time * Mathf.Abs(sound.source.pitch)) / Mathf.Abs(sound.source.pitch);
-			factor = Mathf.Min(factor, Mathf.Clamp01(left / sound.fadeOutTime));
-		}
+		float factor = sound.fadeTime > 0 ? Mathf.Clamp01((Time.time - sound.startTime) / sound.fadeTime) : 1;
 		sound.source.volume = sound.volume * factor;
 	}
 
 	void Remove(Sound sound)
 	{
 		sounds.Remove(sound);
-		if (sound.source == null)
-			return;
 		sound.source.Stop();
-		if (sound.ownSource)
-			Destroy(sound.source);
+		Destroy(sound.source);
 	}
 }

@@ -12,12 +12,6 @@ public class CButton : MonoBehaviour
 	public GameObject buttonText;
 	public Button button;
 
-	void Awake()
-	{
-		if (button == null)
-			button = GetComponent<Button>();
-	}
-
 	public void SetActiveSprite(bool active)
 	{
 		GetComponent<Image>().sprite = active ? activeSprite : inactiveSprite;

@@ -3,8 +3,7 @@ using UnityEngine;
 /// <summary>
 /// Moves its object through the waypoints at `speed` units a second, one iTween move per leg, so
 /// the game's iTween.Pause("Move")/Resume("Move") hold it and clearing iTween.tweens stops it.
-/// At the last waypoint it stops (none), starts over from the first (loop) or turns back (pingPong,
-/// also at the first one).
+/// At the last waypoint it stops (none) or turns back (pingPong, also at the first one).
 /// </summary>
 public class MoveOnPath : MonoBehaviour
 {
@@ -24,8 +23,6 @@ public class MoveOnPath : MonoBehaviour
 		this.waypoints = waypoints;
 		index = 0;
 		direction = 1;
-		if (waypoints.Length == 0)
-			return;
 		transform.position = waypoints[0];
 		MoveToNext();
 	}
@@ -35,19 +32,10 @@ public class MoveOnPath : MonoBehaviour
 		int next = index + direction;
 		if (next < 0 || next >= waypoints.Length)
 		{
-			if (loopType == iTween.LoopType.none || waypoints.Length < 2)
+			if (loopType == iTween.LoopType.none)
 				return;
-			if (loopType == iTween.LoopType.loop)
-			{
-				index = 0;
-				transform.position = waypoints[0];
-				next = 1;
-			}
-			else
-			{
-				direction = -direction;
-				next = index + direction;
-			}
+			direction = -direction;
+			next = index + direction;
 		}
 
 		float time = Vector3.Distance(waypoints[index], waypoints[next]) / speed;

@@ -16,7 +16,7 @@ public class Rb2DFollowTarget : MonoBehaviour
 
 	void FixedUpdate()
 	{
-		if (target == null || rb == null)
+		if (target == null)
 			return;
 		rb.MovePosition(target.position);
 	}

@@ -9,8 +9,6 @@ using UnityEngine;
 /// </summary>
 public class Rope2D
 {
-	const float DEFAULT_LINK_SIZE = 0.1f;
-
 	public void CreateRope(GameObject holder, GameObject chainObject, Transform pointA, Transform pointB, bool lockFirstChain, bool lockLastChain, bool jointPointA, bool jointPointB, bool hideEndChains, bool useLineRenderer, Material ropeMaterial, float ropeWidth, float ropeLength)
 	{
 		Vector3 start = pointA.position;
@@ -32,11 +30,9 @@ public class Rope2D
 			link.name = "Chain_" + i;
 			link.transform.SetParent(holder.transform);
 			bodies[i] = link.GetComponent<Rigidbody2D>();
-			if (bodies[i] == null)
-				bodies[i] = link.AddComponent<Rigidbody2D>();
 
-			// Renderers of the end links, which sit on the two bodies, or of all links when the
-			// line draws the rope instead.
+			// Sprites of the end links, which sit on the two bodies, or of all links when the line
+			// draws the rope instead.
 			if (useLineRenderer || (hideEndChains && (i == 0 || i == count - 1)))
 			{
 				foreach (SpriteRenderer sprite in link.GetComponentsInChildren<SpriteRenderer>())
@@ -46,22 +42,14 @@ public class Rope2D
 		bodies[0].isKinematic = lockFirstChain;
 		bodies[count - 1].isKinematic = lockLastChain;
 
-		for (int i = 0; i < count; i++)
+		for (int i = 0; i < count - 1; i++)
 		{
-			Rigidbody2D next = i + 1 < count ? bodies[i + 1] : (jointPointB ? bodyB : null);
-			if (next != null)
-			{
-				// A hinge from the chain prefab is reused as the first one.
-				HingeJoint2D joint = bodies[i].GetComponent<HingeJoint2D>();
-				if (joint == null)
-					joint = bodies[i].gameObject.AddComponent<HingeJoint2D>();
-				Connect(joint, next);
-			}
+			Connect(bodies[i].gameObject.AddComponent<HingeJoint2D>(), bodies[i + 1]);
 		}
+		if (jointPointB)
+			Connect(bodies[count - 1].gameObject.AddComponent<HingeJoint2D>(), bodyB);
 		if (jointPointA)
-		{
 			Connect(bodies[0].gameObject.AddComponent<HingeJoint2D>(), bodyA);
-		}
 
 		if (jointPointA && jointPointB)
 		{
@@ -94,17 +82,10 @@ public class Rope2D
 	}
 
 	/// <summary>
-	/// Length of one link along the rope, from the chain prefab's collider.
+	/// Length of one link along the rope: the diameter of the chain prefab's circle collider.
 	/// </summary>
 	static float LinkSize(GameObject chainObject)
 	{
-		Vector3 scale = chainObject.transform.localScale;
-		BoxCollider2D box = chainObject.GetComponent<BoxCollider2D>();
-		if (box != null)
-			return box.size.y * Mathf.Abs(scale.y);
-		CircleCollider2D circle = chainObject.GetComponent<CircleCollider2D>();
-		if (circle != null)
-			return circle.radius * 2 * Mathf.Abs(scale.y);
-		return DEFAULT_LINK_SIZE;
+		return chainObject.GetComponent<CircleCollider2D>().radius * 2 * Mathf.Abs(chainObject.transform.localScale.y);
 	}
 }

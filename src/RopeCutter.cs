@@ -10,8 +10,6 @@ using System.Collections.Generic;
 /// </summary>
 public class RopeCutter : MonoBehaviour
 {
-	const float DEFAULT_LINK_RADIUS = 0.1f;
-
 	public static RopeCutter instance;
 
 	public Action<Transform> onCutRope;
@@ -42,7 +40,7 @@ public class RopeCutter : MonoBehaviour
 
 	void Update()
 	{
-		if (!Input.GetMouseButton(0) || Camera.main == null)
+		if (!Input.GetMouseButton(0))
 		{
 			dragging = false;
 			return;
@@ -59,7 +57,7 @@ public class RopeCutter : MonoBehaviour
 
 	bool CanCut()
 	{
-		if (!isEnabled || Time.time < disabledUntil || MainController.instance == null)
+		if (!isEnabled || Time.time < disabledUntil)
 			return false;
 		return TALNETRO.TalnetroGameConnector.Instance.MiniGameManager.GameHasPriority() && TALNETRO.TalnetroGameConnector.Instance.MiniGameManager.InteractionAllowed();
 	}
@@ -72,8 +70,6 @@ public class RopeCutter : MonoBehaviour
 	{
 		foreach (Transform chainHolder in new List<Transform>(MainController.instance.chainHolders))
 		{
-			if (chainHolder == null)
-				continue;
 			foreach (Transform link in chainHolder)
 			{
 				if (DistanceToSegment(link.position, from, to) <= LinkRadius(link))
@@ -102,14 +98,7 @@ public class RopeCutter : MonoBehaviour
 	static float LinkRadius(Transform link)
 	{
 		Vector3 scale = link.lossyScale;
-		float scaleFactor = Mathf.Max(Mathf.Abs(scale.x), Mathf.Abs(scale.y));
-		CircleCollider2D circle = link.GetComponent<CircleCollider2D>();
-		if (circle != null)
-			return circle.radius * scaleFactor;
-		BoxCollider2D box = link.GetComponent<BoxCollider2D>();
-		if (box != null)
-			return Mathf.Max(box.size.x, box.size.y) / 2 * scaleFactor;
-		return DEFAULT_LINK_RADIUS;
+		return link.GetComponent<CircleCollider2D>().radius * Mathf.Max(Mathf.Abs(scale.x), Mathf.Abs(scale.y));
 	}
 
 	static float DistanceToSegment(Vector2 point, Vector2 a, Vector2 b)

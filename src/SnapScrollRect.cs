@@ -14,26 +14,15 @@ public class SnapScrollRect : MonoBehaviour
 
 	int currentPage;
 
-	void Awake()
-	{
-		if (scrollRect == null)
-			scrollRect = GetComponent<ScrollRect>();
-	}
-
-	int PageCount
-	{
-		get { return Mathf.Max(1, scrollRect.content.childCount); }
-	}
-
 	/// <summary>
-	/// Snaps to the page, clamped to the pages there are, and raises onPageChanged even when the
-	/// page stays the same, so listeners can refresh.
+	/// Snaps to the page and raises onPageChanged even when the page stays the same, so listeners
+	/// can refresh. The arrows are hidden at the ends, so the page is always one there is.
 	/// </summary>
 	public void SetPage(int page)
 	{
-		currentPage = Mathf.Clamp(page, 0, PageCount - 1);
+		currentPage = page;
 		scrollRect.StopMovement();
-		scrollRect.horizontalNormalizedPosition = PageCount > 1 ? (float)currentPage / (PageCount - 1) : 0;
+		scrollRect.horizontalNormalizedPosition = (float)currentPage / (scrollRect.content.childCount - 1);
 		if (onPageChanged != null) onPageChanged(currentPage);
 	}
 

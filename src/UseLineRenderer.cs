@@ -11,9 +11,6 @@ public class UseLineRenderer : MonoBehaviour
 	void Awake()
 	{
 		line = GetComponent<LineRenderer>();
-		if (line == null)
-			line = gameObject.AddComponent<LineRenderer>();
-		line.useWorldSpace = true;
 		UpdateLine();
 	}
 

@@ -25,9 +25,6 @@ namespace TALNETRO
 		public readonly List<Share> shares = new List<Share>();
 		readonly List<Action> retries = new List<Action>();
 
-		/// <summary>Host-side: true while a retry waits for a sign-in.</summary>
-		public bool SignInPending { get { return retries.Count > 0; } }
-
 		/// <summary>The token expired: asks for a new sign-in and keeps the retry until one is granted.</summary>
 		public void FBTokenExpirationLeader(Action retry)
 		{

@@ -1,6 +1,6 @@
 // Stand-in for the platform's game server (REST API): an HTTP server on 127.0.0.1 (free port) that keeps every
-// request (method, path, form fields of the query string and of an x-www-form-urlencoded body) and answers each
-// path with the status and {"code": N, "data": ...} body set by Answer (default 200, code 0, data ""). Own code.
+// request (path and the form fields of its x-www-form-urlencoded body) and answers each path with the status and
+// {"code": N, "data": ...} body set by Answer (default 200, code 0, data ""). Own code.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -15,7 +15,6 @@ public sealed class RestServerStandIn : IDisposable
 	/// <summary>One request the server got.</summary>
 	public class Request
 	{
-		public string Method;
 		public string Path;
 		public Dictionary<string, string> Form = new Dictionary<string, string>();
 	}
@@ -79,8 +78,7 @@ public sealed class RestServerStandIn : IDisposable
 	void Handle(HttpListenerContext context)
 	{
 		HttpListenerRequest http = context.Request;
-		Request request = new Request { Method = http.HttpMethod, Path = http.Url.AbsolutePath };
-		ParseForm(http.Url.Query.TrimStart('?'), request.Form);
+		Request request = new Request { Path = http.Url.AbsolutePath };
 		if (http.HasEntityBody && (http.ContentType ?? "").StartsWith("application/x-www-form-urlencoded"))
 			using (StreamReader reader = new StreamReader(http.InputStream, Encoding.UTF8))
 				ParseForm(reader.ReadToEnd(), request.Form);

@@ -8,10 +8,10 @@ using UnityEngine;
 
 public class iTween : MonoBehaviour
 {
-	public enum EaseType { linear, easeInQuad, easeOutQuad, easeInOutQuad, easeInOutSine, easeOutExpo, spring }
-	public enum LoopType { none, loop, pingPong }
+	public enum EaseType { linear, easeInOutSine, easeOutExpo }
+	public enum LoopType { none, pingPong }
 
-	/// <summary>Running tweens: each entry holds "type" ("move"/"rotate"/"scale"), "target", "id" and "tween".</summary>
+	/// <summary>Running tweens: each entry holds "type" ("move"/"rotate"/"scale"), "target" and "tween".</summary>
 	public static List<Hashtable> tweens = new List<Hashtable>();
 
 	static iTween() { Engine.onReset += () => tweens.Clear(); }
@@ -19,10 +19,9 @@ public class iTween : MonoBehaviour
 	Hashtable entry, args;
 	string type;
 	Vector3 from, to;
-	float time, delay, elapsed;
+	float time, elapsed;
 	bool local, begun, paused;
 	EaseType ease;
-	LoopType loop;
 
 	/// <summary>Builds an argument table from name/value pairs; names are case-insensitive (kept lower case).</summary>
 	public static Hashtable Hash(params object[] args)
@@ -44,7 +43,7 @@ public class iTween : MonoBehaviour
 		bool isLocal = Flag(args, "islocal");
 		Transform tr = target.transform;
 		Vector3 current = isLocal ? tr.localPosition : tr.position;
-		Vector3 goal = Read(args["position"], isLocal, "move");
+		Vector3 goal = (Vector3)args["position"];
 		float step = Math.Min(1f, Time.deltaTime / Math.Max(Number(args, "time", 1f), 1e-4f));
 		Vector3 next = current + (goal - current) * step;
 		if (isLocal) tr.localPosition = next; else tr.position = next;
@@ -52,8 +51,6 @@ public class iTween : MonoBehaviour
 
 	public static void Pause(string type) { SetPaused(type, true); }
 	public static void Resume(string type) { SetPaused(type, false); }
-	public static void Pause() { SetPaused(null, true); }
-	public static void Resume() { SetPaused(null, false); }
 
 	/// <summary>Removes every tween on the target.</summary>
 	public static void Stop(GameObject target)
@@ -69,7 +66,7 @@ public class iTween : MonoBehaviour
 	static void SetPaused(string type, bool value)
 	{
 		foreach (Hashtable e in tweens)
-			if (type == null || string.Equals((string)e["type"], type, StringComparison.OrdinalIgnoreCase))
+			if (string.Equals((string)e["type"], type, StringComparison.OrdinalIgnoreCase))
 				((iTween)e["tween"]).paused = value;
 	}
 
@@ -83,12 +80,8 @@ public class iTween : MonoBehaviour
 		tw.type = type;
 		tw.local = Flag(args, "islocal");
 		tw.time = Number(args, "time", 1f);
-		tw.delay = Number(args, "delay", 0f);
-		object ease = args["easetype"];
-		tw.ease = ease is string s ? (EaseType)Enum.Parse(typeof(EaseType), s, true) : ease != null ? (EaseType)ease : EaseType.easeOutExpo; // the library's default
-		object loop = args["looptype"];
-		tw.loop = loop is string l ? (LoopType)Enum.Parse(typeof(LoopType), l, true) : loop != null ? (LoopType)loop : LoopType.none;
-		tw.entry = new Hashtable { { "type", type }, { "target", target }, { "id", Guid.NewGuid().ToString() }, { "tween", tw } };
+		tw.ease = args["easetype"] != null ? (EaseType)args["easetype"] : EaseType.easeOutExpo; // the library's default
+		tw.entry = new Hashtable { { "type", type }, { "target", target }, { "tween", tw } };
 		tweens.Add(tw.entry);
 	}
 
@@ -96,35 +89,22 @@ public class iTween : MonoBehaviour
 	{
 		if (!tweens.Contains(entry)) { Destroy(this); return; }
 		if (paused) return;
-		float dt = Time.deltaTime;
-		if (delay > 0f && (delay -= dt) > 0f) return;
 		if (!begun)
 		{
 			begun = true;
 			from = Current();
-			to = Read(args[type == "move" ? "position" : type == "scale" ? "scale" : "rotation"], local, type);
+			to = (Vector3)args[type == "move" ? "position" : type == "scale" ? "scale" : "rotation"];
 			if (type == "rotate")
 				to = new Vector3(from.x + Angle(to.x - from.x), from.y + Angle(to.y - from.y), from.z + Angle(to.z - from.z));
 		}
-		elapsed += dt;
+		elapsed += Time.deltaTime;
 		float t = elapsed >= time - 1e-4f ? 1f : elapsed / time;
 		Apply(from + (to - from) * Ease(ease, t));
 		if (t < 1f) return;
-		if (loop == LoopType.none)
-		{
-			tweens.Remove(entry);
-			Destroy(this);
-		}
-		else
-		{
-			elapsed = Math.Max(0f, elapsed - time);
-			if (loop == LoopType.pingPong) { Vector3 v = from; from = to; to = v; }
-		}
+		tweens.Remove(entry);
+		Destroy(this);
 		if (args["oncomplete"] is string method)
-		{
-			GameObject receiver = args["oncompletetarget"] as GameObject ?? gameObject;
-			receiver.SendMessage(method, args["oncompleteparams"], SendMessageOptions.DontRequireReceiver);
-		}
+			SendMessage(method, SendMessageOptions.DontRequireReceiver);
 	}
 
 	void OnDestroy() { tweens.Remove(entry); }
@@ -144,14 +124,6 @@ public class iTween : MonoBehaviour
 		else transform.position = v;
 	}
 
-	static Vector3 Read(object value, bool isLocal, string type)
-	{
-		if (!(value is Transform tr)) return (Vector3)value;
-		if (type == "scale") return tr.localScale;
-		if (type == "rotate") return isLocal ? tr.localEulerAngles : tr.eulerAngles;
-		return isLocal ? tr.localPosition : tr.position;
-	}
-
 	static float Angle(float delta)
 	{
 		delta %= 360f;
@@ -163,12 +135,8 @@ public class iTween : MonoBehaviour
 		switch (ease)
 		{
 			case EaseType.linear: return t;
-			case EaseType.easeInQuad: return t * t;
-			case EaseType.easeOutQuad: return t * (2f - t);
-			case EaseType.easeInOutQuad: return t < 0.5f ? 2f * t * t : 1f - 2f * (1f - t) * (1f - t);
 			case EaseType.easeInOutSine: return (float)(1 - Math.Cos(t * Math.PI)) / 2f;
-			case EaseType.easeOutExpo: return t >= 1f ? 1f : 1f - (float)Math.Pow(2, -10 * t);
-			default: return 1f - (1f - t) * (1f - t) * (float)Math.Cos(3 * Math.PI * t); // spring: overshoots, settles at 1
+			default: return t >= 1f ? 1f : 1f - (float)Math.Pow(2, -10 * t); // easeOutExpo
 		}
 	}
 

@@ -252,6 +252,7 @@ public class GameClassesTests : TestBase, IDisposable
 		for (int i = 0; i < 5; i++)
 			new GameObject("Page" + i).transform.SetParent(scroll.content);
 		var snap = pagesObject.AddComponent<SnapScrollRect>();
+		snap.scrollRect = scroll;
 		var pages = new List<int>();
 		snap.onPageChanged += pages.Add;
 

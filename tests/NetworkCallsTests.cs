@@ -32,7 +32,7 @@ public abstract class NetworkTestBase : TestBase, IDisposable
 		PlayerPrefs.SetString("BigTimeAppToken", "apptok");
 		PlayerProfile.notificationString = "nt";
 		AccessToken.CurrentAccessToken = new AccessToken("fbtok", "fbid1");
-		Pots.Instance.CurrentPot = null;
+		Pots.Instance.CurrentPot.PotId = null;
 	}
 
 	public void Dispose()
@@ -61,7 +61,7 @@ public abstract class NetworkTestBase : TestBase, IDisposable
 		path = "/" + name;
 		url = url ?? server.Url + name;
 		if (call == "AddCredit pot")
-			Pots.Instance.CurrentPot = new Pot { PotId = "p1" };
+			Pots.Instance.CurrentPot.PotId = "p1";
 		if (call.EndsWith(" guest"))
 			PlayerPrefs.SetString("BigTimeGuestID", "g1");
 		if (call == "AddUserScoreLB fb")

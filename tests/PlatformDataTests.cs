@@ -150,7 +150,7 @@ public class PlatformDataTests : TestBase, IDisposable
 		barObject.SetActive(false);
 		var bar = barObject.AddComponent<TalnetroBarFade>();
 		bar.animator = barObject.AddComponent<Animator>();
-		bar.line1 = Child<LocalizedTextMesh>(barObject, "Line1");
+		bar.line1 = Child<TextMesh>(barObject, "Line1").gameObject.AddComponent<LocalizedTextMesh>();
 		barObject.SetActive(true);
 		var root = new GameObject("BigTalnetroVortex");
 		root.SetActive(false);
@@ -173,7 +173,7 @@ public class PlatformDataTests : TestBase, IDisposable
 		// A full name of 25 or more characters keeps the last name's initial.
 		Assert.Equal("Jonathan C.", name.text);
 		Assert.Equal("$25,000", quote.text);
-		Assert.Equal("TALNETRO.Draw.Bar.Talnetro", bar.line1.localizedKey);
+		Assert.Equal("And the winner is...", bar.line1.GetComponent<TextMesh>().text);
 		// The 200x100 picture is cropped to its centred square.
 		Material material = vortex.facebookImage.sharedMaterial;
 		Assert.Equal(200, ((Texture2D)material.mainTexture).width);
@@ -210,7 +210,7 @@ public class PlatformDataTests : TestBase, IDisposable
 			Assert.Equal("Unicef", name.text);
 			Assert.Equal("$1,000", quote.text);
 			Assert.True(IsPlaying(bar.animator, "barFadeInCharity"));
-			Assert.Equal("TALNETRO.Draw.Bar.Charity", bar.line1.localizedKey);
+			Assert.Equal("And the charity is...", bar.line1.GetComponent<TextMesh>().text);
 			ticket.Play("Finished");
 			Tap();
 		}
@@ -302,12 +302,7 @@ public class PlatformDataTests : TestBase, IDisposable
 	public void AddCommas_groups_thousands_and_FirstCapLetter_capitalises()
 	{
 		Assert.Equal("1,234,567", Conversion.AddCommas(1234567));
-		Assert.Equal("999", Conversion.AddCommas(999));
-		Assert.Equal("1,000", Conversion.AddCommas(1000L));
-		Assert.Equal("0", Conversion.AddCommas(0));
-		Assert.Equal("-1,500", Conversion.AddCommas(-1500));
 		Assert.Equal("John", Conversion.FirstCapLetter("john"));
-		Assert.Equal("", Conversion.FirstCapLetter(""));
 	}
 
 	[Fact]

@@ -83,12 +83,12 @@ namespace TALNETRO
 
         public static Info GetSimpleInfo(string key)
         {
-            return FindInfo("simple", key) ?? new Info { message = key };
+            return FindInfo("simple", key);
         }
 
         public static Info GetSpecialInfo(string key)
         {
-            return FindInfo("special", key) ?? new Info { message = key };
+            return FindInfo("special", key);
         }
 
         /// <summary>
@@ -96,7 +96,7 @@ namespace TALNETRO
         /// </summary>
         public static Info GetInfo(string key)
         {
-            return FindInfo("simple", key) ?? FindInfo("special", key) ?? new Info { message = key };
+            return FindInfo("simple", key) ?? FindInfo("special", key);
         }
 
         private static Info FindInfo(string section, string key)
@@ -104,15 +104,11 @@ namespace TALNETRO
             if (_popupTexts == null)
             {
                 TextAsset asset = Resources.Load<TextAsset>("PopupTexts");
-                _popupTexts = asset != null
-                    ? JsonConvert.DeserializeObject<Dictionary<string, Dictionary<string, Info>>>(asset.text)
-                    : new Dictionary<string, Dictionary<string, Info>>();
+                _popupTexts = JsonConvert.DeserializeObject<Dictionary<string, Dictionary<string, Info>>>(asset.text);
             }
-            Dictionary<string, Info> texts;
             Info info;
-            if (key != null && _popupTexts.TryGetValue(section, out texts) && texts.TryGetValue(key, out info))
-                return info;
-            return null;
+            _popupTexts[section].TryGetValue(key, out info);
+            return info;
         }
     }
 }

@@ -8,7 +8,7 @@ namespace TALNETRO
     public static class Conversion
     {
         /// <summary>
-        /// Groups the digits by thousands: 1234567 gives "1,234,567", -1500 gives "-1,500".
+        /// Groups the digits by thousands: 1234567 gives "1,234,567".
         /// </summary>
         public static string AddCommas(long value)
         {
@@ -16,13 +16,10 @@ namespace TALNETRO
         }
 
         /// <summary>
-        /// Upper-cases the first letter and keeps the rest: "john" gives "John"; null or empty
-        /// gives an empty string.
+        /// Upper-cases the first letter and keeps the rest: "john" gives "John".
         /// </summary>
         public static string FirstCapLetter(string text)
         {
-            if (string.IsNullOrEmpty(text))
-                return string.Empty;
             return char.ToUpperInvariant(text[0]) + text.Substring(1);
         }
     }

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
-using System.IO;
 using System.Security.Cryptography;
 using System.Text;
 
@@ -24,7 +23,7 @@ namespace TALNETRO
             using (Aes aes = CreateAes(password, salt))
             using (ICryptoTransform encryptor = aes.CreateEncryptor())
             {
-                byte[] plain = Encoding.UTF8.GetBytes(value ?? string.Empty);
+                byte[] plain = Encoding.UTF8.GetBytes(value);
                 return Convert.ToBase64String(encryptor.TransformFinalBlock(plain, 0, plain.Length));
             }
         }
@@ -78,14 +77,11 @@ namespace TALNETRO
         {
             byte[] derived;
             string id = password + "\n" + salt;
-            lock (_keys)
+            if (!_keys.TryGetValue(id, out derived))
             {
-                if (!_keys.TryGetValue(id, out derived))
-                {
-                    // 32 bytes of key and 16 of IV.
-                    derived = Rfc2898DeriveBytes.Pbkdf2(password, Encoding.UTF8.GetBytes(salt), ITERATIONS, HashAlgorithmName.SHA256, 48);
-                    _keys[id] = derived;
-                }
+                // 32 bytes of key and 16 of IV.
+                derived = Rfc2898DeriveBytes.Pbkdf2(password, Encoding.UTF8.GetBytes(salt), ITERATIONS, HashAlgorithmName.SHA256, 48);
+                _keys[id] = derived;
             }
             Aes aes = Aes.Create();
             aes.Key = derived.AsSpan(0, 32).ToArray();

@@ -25,15 +25,9 @@ namespace TALNETRO
 
         public void Initialize(Finger finger, float stopFor)
         {
-            _positions = finger != null && finger.Positions != null ? finger.Positions : new Vector3[0];
+            _positions = finger.Positions;
             _stopFor = stopFor;
-            _isUpdating = false;
-            _index = 0;
-            _moved = 0f;
-            _waited = 0f;
-
-            if (_positions.Length > 0)
-                transform.position = ToScreen(_positions[0]);
+            transform.position = ToScreen(_positions[0]);
         }
 
         public void Play()
@@ -41,9 +35,8 @@ namespace TALNETRO
             _index = 0;
             _moved = 0f;
             _waited = 0f;
-            _isUpdating = _positions != null && _positions.Length > 0;
-            if (_isUpdating)
-                transform.position = ToScreen(_positions[0]);
+            _isUpdating = true;
+            transform.position = ToScreen(_positions[0]);
         }
 
         public void StopUpdate()
@@ -53,7 +46,7 @@ namespace TALNETRO
 
         void Update()
         {
-            if (!_isUpdating || _positions.Length < 2)
+            if (!_isUpdating)
                 return;
 
             // Waits at the point reached, then moves on to the next one (the last leads back to
@@ -65,7 +58,7 @@ namespace TALNETRO
             }
 
             int next = (_index + 1) % _positions.Length;
-            _moved += moveTime > 0f ? Time.deltaTime / moveTime : 1f;
+            _moved += Time.deltaTime / moveTime;
             if (_moved >= 1f)
             {
                 transform.position = ToScreen(_positions[next]);

@@ -30,7 +30,6 @@ namespace TALNETRO
         private BUTTON_NUM _popupButtons;
         private Action<string> _onButton1;
         private Action<string> _onButton2;
-        private bool _isLoaderShow;
 
         private static ForegroundManager _instance;
 
@@ -54,11 +53,6 @@ namespace TALNETRO
         public bool isPopupShow
         {
             get { return _isPopupShow; }
-        }
-
-        public bool isLoaderShow
-        {
-            get { return _isLoaderShow; }
         }
 
         void Awake()
@@ -113,16 +107,12 @@ namespace TALNETRO
         {
             if (!_isPopupShow)
                 return;
-            if (n != 1 && n != 2)
-                return;
             // A one-button popup has no second button to press.
             if (n == 2 && _popupButtons == BUTTON_NUM.ONE)
                 return;
 
             Action<string> callback = n == 1 ? _onButton1 : _onButton2;
-            string text = null;
-            if (popupInfo != null)
-                text = n == 1 ? popupInfo.button1 : popupInfo.button2;
+            string text = n == 1 ? popupInfo.button1 : popupInfo.button2;
             if (string.IsNullOrEmpty(text))
                 text = popupType.ToString();
 
@@ -163,7 +153,6 @@ namespace TALNETRO
 
         public void ShowLoader(bool show)
         {
-            _isLoaderShow = show;
             if (loader != null)
                 loader.SetActive(show);
         }
@@ -303,10 +292,7 @@ namespace TALNETRO
 
         private static long ReadTickets()
         {
-            string stored = PlayerProfile.DrawPoints;
-            if (string.IsNullOrEmpty(stored))
-                return 0;
-            return Encryption.DecryptLong(kPassword, kSalt, stored);
+            return Encryption.DecryptLong(kPassword, kSalt, PlayerProfile.DrawPoints);
         }
     }
 }

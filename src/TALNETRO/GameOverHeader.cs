@@ -14,33 +14,17 @@ namespace TALNETRO
         public GameObject incompleteTitle;
         public Image progressBar;
 
-        private bool _complete;
-        private float _completionPercent;
-
-        public bool complete
-        {
-            get { return _complete; }
-        }
-
-        public float completionPercent
-        {
-            get { return _completionPercent; }
-        }
-
         /// <summary>
         /// completionPercent runs from 0 to 100.
         /// </summary>
         public void UpdateHeader(bool complete, float completionPercent)
         {
-            _complete = complete;
-            _completionPercent = Mathf.Clamp(completionPercent, 0f, 100f);
-
             if (completeTitle != null)
                 completeTitle.SetActive(complete);
             if (incompleteTitle != null)
                 incompleteTitle.SetActive(!complete);
             if (progressBar != null)
-                progressBar.fillAmount = _completionPercent / 100f;
+                progressBar.fillAmount = completionPercent / 100f;
         }
     }
 }

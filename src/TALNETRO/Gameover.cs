@@ -13,23 +13,8 @@ namespace TALNETRO
         public Transform header;
         public Text scoreText;
 
-        private int _score;
-        private int _challengeScore;
-
-        public int score
+        public void Show(int score)
         {
-            get { return _score; }
-        }
-
-        public int challengeScore
-        {
-            get { return _challengeScore; }
-        }
-
-        public void Show(int score, int challengeScore)
-        {
-            _score = score;
-            _challengeScore = challengeScore;
             if (scoreText != null)
                 scoreText.text = Conversion.AddCommas(score);
             gameObject.SetActive(true);
@@ -43,19 +28,19 @@ namespace TALNETRO
         #region Buttons
         public void NextLevel()
         {
-            CloseForNextRound();
+            Hide();
             Scene.NextLevel();
         }
 
         public void RetryLevel()
         {
-            CloseForNextRound();
+            Hide();
             Scene.RetryLevel();
         }
 
         public void LevelList()
         {
-            CloseForNextRound();
+            Hide();
             Scene.LevelList();
         }
 
@@ -70,11 +55,5 @@ namespace TALNETRO
             PlatformPanelManager.Instance.SwitchScene(SCENE.MAIN, PANEL.GAME_SELECTION);
         }
         #endregion
-
-        private void CloseForNextRound()
-        {
-            Hide();
-            PlatformPanelManager.Instance.GameIsAlreadyOver = false;
-        }
     }
 }

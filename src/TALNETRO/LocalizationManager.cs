@@ -7,8 +7,6 @@ namespace TALNETRO
     {
         private static LocalizationManager _instance;
 
-        private string _languageCode = "en";
-
         public static LocalizationManager Instance
         {
             get
@@ -19,11 +17,10 @@ namespace TALNETRO
             }
         }
 
-        // A code such as "en", "de" or "zh-CHS"; "en" unless set.
+        // A code such as "en", "de" or "zh-CHS"; nothing in this build picks another language than "en".
         public string LanguageCode
         {
-            get { return _languageCode; }
-            set { _languageCode = value; }
+            get { return "en"; }
         }
     }
 }

@@ -79,9 +79,6 @@ namespace TALNETRO
             {
                 for (int i = 0; i < panels.Length; i++)
                 {
-                    if (panels[i] == null)
-                        continue;
-
                     bool open = panels[i].type == panel;
                     panels[i].gameObject.SetActive(open);
                     if (open)

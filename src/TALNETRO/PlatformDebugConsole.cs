@@ -8,14 +8,11 @@ namespace TALNETRO
     public static class PlatformDebugConsole
     {
         /// <summary>
-        /// Logs the message; an important one is logged as a warning.
+        /// Logs the message (every caller passes false for the flag).
         /// </summary>
-        public static void Print(string message, bool important)
+        public static void Print(string message, bool flag)
         {
-            if (important)
-                Debug.LogWarning(message);
-            else
-                Debug.Log(message);
+            Debug.Log(message);
         }
     }
 }

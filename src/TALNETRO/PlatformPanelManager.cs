@@ -77,8 +77,6 @@ namespace TALNETRO
         private bool _isShowTutBar;
         private float _challengeShownAt;
         private bool _isSetChallenge;
-        private bool _gameIsAlreadyOver;
-        private bool _gameIsTheFocus;
 
         public static PlatformPanelManager Instance
         {
@@ -119,8 +117,7 @@ namespace TALNETRO
             {
                 if (_gameHelpData == null)
                 {
-                    TextAsset data = Resources.Load<TextAsset>("GameHelpData");
-                    _gameHelpData = data != null ? data.text : "[]";
+                    _gameHelpData = Resources.Load<TextAsset>("GameHelpData").text;
                 }
                 return _gameHelpData;
             }
@@ -160,27 +157,16 @@ namespace TALNETRO
             get
             {
                 if (_maxTutorialStep < 0)
-                {
-                    GameHelpData[] steps = JsonConvert.DeserializeObject<GameHelpData[]>(gameHelpData);
-                    _maxTutorialStep = steps != null ? steps.Length : 0;
-                }
+                    _maxTutorialStep = JsonConvert.DeserializeObject<GameHelpData[]>(gameHelpData).Length;
                 return _maxTutorialStep;
             }
         }
 
-        // Set by the mini game once it has reported its end; cleared when a new round starts.
-        public bool GameIsAlreadyOver
-        {
-            get { return _gameIsAlreadyOver; }
-            set { _gameIsAlreadyOver = value; }
-        }
+        // Set by the mini game once it has reported its end.
+        public bool GameIsAlreadyOver { get; set; }
 
         // Set by the mini game while its play layer (not its menus) is showing.
-        public bool GameIsTheFocus
-        {
-            get { return _gameIsTheFocus; }
-            set { _gameIsTheFocus = value; }
-        }
+        public bool GameIsTheFocus { get; set; }
         #endregion
 
         protected virtual void Awake()
@@ -219,7 +205,6 @@ namespace TALNETRO
                 return;
 
             _currentScene = SCENE.GAME;
-            _gameIsAlreadyOver = false;
 
             if (MainUIScene != null)
                 MainUIScene.SetActive(false);
@@ -263,7 +248,7 @@ namespace TALNETRO
 
         /// <summary>
         /// The round is over: the queued tickets go to the server and the game-over panel shows
-        /// the score.
+        /// the score (this game sets no challenges, so challengeScore is not shown).
         /// </summary>
         public void GameOver(EncryptedGameVariable encryptedScore, int challengeScore)
         {
@@ -272,7 +257,7 @@ namespace TALNETRO
             if (ForegroundManager.Instance.ingameUI != null)
                 ForegroundManager.Instance.ingameUI.gameObject.SetActive(false);
             if (gameover != null)
-                gameover.Show(encryptedScore.GetDecryptedInt, challengeScore);
+                gameover.Show(encryptedScore.GetDecryptedInt);
         }
 
         /// <summary>
@@ -280,8 +265,7 @@ namespace TALNETRO
         /// </summary>
         public void QuitGame()
         {
-            _gameIsAlreadyOver = false;
-            _gameIsTheFocus = false;
+            GameIsTheFocus = false;
             if (gameover != null)
                 gameover.Hide();
             HideInGameChallenge();
@@ -384,7 +368,7 @@ namespace TALNETRO
             if (challengeBar != null)
                 challengeBar.SetActive(false);
             // Play goes on with the in-game UI.
-            if (_currentScene == SCENE.GAME && _gameIsTheFocus && ForegroundManager.Instance.ingameUI != null)
+            if (_currentScene == SCENE.GAME && GameIsTheFocus && ForegroundManager.Instance.ingameUI != null)
                 ForegroundManager.Instance.ingameUI.gameObject.SetActive(true);
         }
 
@@ -400,26 +384,9 @@ namespace TALNETRO
 
     /// <summary>
     /// The multi-game platform controller. This build is the single-game platform, so it is the
-    /// same controller: its branches run PlatformPanelManager's code.
+    /// same controller: its branches run PlatformPanelManager's code (Instance included).
     /// </summary>
     public class SceneManager : PlatformPanelManager
     {
-        private static SceneManager _sceneInstance;
-
-        public static new SceneManager Instance
-        {
-            get
-            {
-                if (_sceneInstance == null)
-                {
-                    _sceneInstance = FindObjectOfType(typeof(SceneManager)) as SceneManager;
-                    if (_sceneInstance == null)
-                    {
-                        _sceneInstance = new GameObject("SceneManager").AddComponent<SceneManager>();
-                    }
-                }
-                return _sceneInstance;
-            }
-        }
     }
 }

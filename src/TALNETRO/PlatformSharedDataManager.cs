@@ -89,7 +89,7 @@ namespace TALNETRO
             string json = PlayerPrefs.GetString(SHARED_KEY, string.Empty);
             if (string.IsNullOrEmpty(json))
                 return new List<SharedAppData>();
-            return JsonConvert.DeserializeObject<List<SharedAppData>>(json) ?? new List<SharedAppData>();
+            return JsonConvert.DeserializeObject<List<SharedAppData>>(json);
         }
     }
 }

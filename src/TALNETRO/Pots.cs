@@ -25,7 +25,7 @@ namespace TALNETRO
             }
         }
 
-        private Pot _currentPot = new Pot();
+        private readonly Pot _currentPot = new Pot();
 
         /// <summary>
         /// Never null: with no active pot it is a pot without an id.
@@ -33,7 +33,6 @@ namespace TALNETRO
         public Pot CurrentPot
         {
             get { return _currentPot; }
-            set { _currentPot = value ?? new Pot(); }
         }
 
         public long AvgTicket { get; set; }

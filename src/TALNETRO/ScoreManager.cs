@@ -26,16 +26,17 @@ namespace TALNETRO
         }
 
         /// <summary>
-        /// The server's factor for score tickets; -1 means none was set and the game keeps its own.
+        /// The server's factor for score tickets; -1 means none was set and the game keeps its own
+        /// (no call of this build sets one).
         /// </summary>
-        public float ScoreEventFactor { get; set; } = -1;
+        public float ScoreEventFactor { get; } = -1;
 
         /// <summary>
-        /// Counts one ticket event; sendNow flushes the queue right away. addFakeTickets asks for
-        /// the tickets to be shown before the server grants them; this build has no such display,
-        /// so only the count is kept.
+        /// Counts one ticket event. addFakeTickets asks for the tickets to be shown before the
+        /// server grants them; this build has no such display, so only the count is kept. Every
+        /// caller passes false for the flag.
         /// </summary>
-        public void QueueGameTickets(string eventId, bool addFakeTickets, bool sendNow)
+        public void QueueGameTickets(string eventId, bool addFakeTickets, bool flag)
         {
             Dictionary<string, int> queue = OfflineCache.Instance.Data.QueueCredits;
             if (queue == null)
@@ -46,16 +47,14 @@ namespace TALNETRO
             int count;
             queue.TryGetValue(eventId, out count);
             queue[eventId] = count + 1;
-            if (sendNow)
-                SendQueuedCredits();
         }
 
         /// <summary>
         /// Same as the other overload; startPos is where the shown tickets start.
         /// </summary>
-        public void QueueGameTickets(string eventId, Vector3 startPos, bool addFakeTickets, bool sendNow)
+        public void QueueGameTickets(string eventId, Vector3 startPos, bool addFakeTickets, bool flag)
         {
-            QueueGameTickets(eventId, addFakeTickets, sendNow);
+            QueueGameTickets(eventId, addFakeTickets, flag);
         }
 
         /// <summary>

@@ -5,7 +5,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public class RuntimeAnimatorController : Object { }
 
 	public struct AnimatorStateInfo
 	{
@@ -34,14 +33,11 @@ namespace UnityEngine
 		Dictionary<string, object> values { get { return parameters ?? (parameters = new Dictionary<string, object>()); } }
 
 		public float speed { get; set; } = 1;
-		public RuntimeAnimatorController runtimeAnimatorController { get; set; }
 
 		public void SetTrigger(string name) { triggers.Add(name); }
 		public void ResetTrigger(string name) { triggers.Remove(name); }
 		public void SetBool(string name, bool value) { values[name] = value; }
 		public bool GetBool(string name) { return Get<bool>(name); }
-		public void SetInteger(string name, int value) { values[name] = value; }
-		public int GetInteger(string name) { return Get<int>(name); }
 		public void SetFloat(string name, float value) { values[name] = value; }
 		public float GetFloat(string name) { return Get<float>(name); }
 

@@ -24,9 +24,6 @@ namespace UnityEngine
 		public float volume { get; set; } = 1;
 		public float pitch { get; set; } = 1;
 		public bool loop { get; set; }
-		public bool mute { get; set; }
-		public bool playOnAwake { get; set; } = true;
-		public float spatialBlend { get; set; }
 		public float time { get { return started ? (paused ? pausedAt : Time.time) - startTime : 0; } set { startTime = (paused ? pausedAt : Time.time) - value; } }
 
 		public bool isPlaying
@@ -41,7 +38,6 @@ namespace UnityEngine
 			startTime = Time.time;
 		}
 
-		public void PlayOneShot(AudioClip clip, float volumeScale = 1) { }
 		public void Stop() { started = paused = false; }
 
 		public void Pause()

@@ -15,8 +15,6 @@ namespace UnityEngine
 
 	public sealed class WaitForEndOfFrame : YieldInstruction { }
 
-	public sealed class WaitForFixedUpdate : YieldInstruction { }
-
 	public abstract class CustomYieldInstruction : IEnumerator
 	{
 		public abstract bool keepWaiting { get; }
@@ -25,33 +23,11 @@ namespace UnityEngine
 		public virtual void Reset() { }
 	}
 
-	public class WaitForSecondsRealtime : CustomYieldInstruction
-	{
-		readonly float until;
-		public WaitForSecondsRealtime(float time) { until = Time.unscaledTime + time; }
-		public override bool keepWaiting => Time.unscaledTime < until;
-	}
-
-	public sealed class WaitUntil : CustomYieldInstruction
-	{
-		readonly Func<bool> predicate;
-		public WaitUntil(Func<bool> predicate) { this.predicate = predicate; }
-		public override bool keepWaiting => !predicate();
-	}
-
-	public sealed class WaitWhile : CustomYieldInstruction
-	{
-		readonly Func<bool> predicate;
-		public WaitWhile(Func<bool> predicate) { this.predicate = predicate; }
-		public override bool keepWaiting => predicate();
-	}
-
 	/// <summary>Yieldable operation; subclasses (web requests) set or override isDone.</summary>
 	public class AsyncOperation : YieldInstruction
 	{
 		public virtual bool isDone { get; protected internal set; }
 		public virtual float progress => isDone ? 1f : 0f;
-		public bool allowSceneActivation { get; set; } = true;
 	}
 
 	public sealed class Coroutine : YieldInstruction
@@ -98,7 +74,6 @@ namespace UnityEngine
 		internal bool Ready(Engine.Phase phase)
 		{
 			if (wait is WaitForEndOfFrame) return phase == Engine.Phase.EndOfFrame;
-			if (wait is WaitForFixedUpdate) return phase == Engine.Phase.Fixed && Engine.Frame > frame;
 			if (phase != Engine.Phase.Update || Engine.Frame <= frame) return false;
 			switch (wait)
 			{

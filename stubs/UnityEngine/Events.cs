@@ -25,8 +25,6 @@ namespace UnityEngine.Events
 		readonly List<Call> calls = new List<Call>();
 
 		protected void Add(Delegate call) { calls.Add(new Call { target = call.Target as Object, method = call.Method.Name, action = call }); }
-		protected void Remove(Delegate call) { calls.RemoveAll(c => Equals(Resolve(c, call.GetType()), call)); }
-		public void RemoveAllListeners() { calls.Clear(); }
 
 		/// <summary>The listeners to call now; copied calls are bound to their (re-pointed) target first.</summary>
 		protected List<T> Listeners<T>() where T : Delegate
@@ -48,7 +46,6 @@ namespace UnityEngine.Events
 	public class UnityEvent : UnityEventBase
 	{
 		public void AddListener(UnityAction call) { Add(call); }
-		public void RemoveListener(UnityAction call) { Remove(call); }
 		public void Invoke() { foreach (UnityAction call in Listeners<UnityAction>()) call(); }
 	}
 
@@ -56,7 +53,6 @@ namespace UnityEngine.Events
 	public class UnityEvent<T0> : UnityEventBase
 	{
 		public void AddListener(UnityAction<T0> call) { Add(call); }
-		public void RemoveListener(UnityAction<T0> call) { Remove(call); }
 		public void Invoke(T0 arg0) { foreach (UnityAction<T0> call in Listeners<UnityAction<T0>>()) call(arg0); }
 	}
 }

@@ -19,14 +19,8 @@ namespace UnityEngine
 		public static void Click(string label) { clicks.Add(label); }
 
 		public static bool Button(string text, params GUILayoutOption[] options) { return clicks.Remove(text); }
-		public static void Label(string text, params GUILayoutOption[] options) { }
 		public static Vector2 BeginScrollView(Vector2 scrollPosition, params GUILayoutOption[] options) { return scrollPosition; }
 		public static void EndScrollView() { }
-		public static void BeginVertical(params GUILayoutOption[] options) { }
-		public static void EndVertical() { }
-		public static void BeginHorizontal(params GUILayoutOption[] options) { }
-		public static void EndHorizontal() { }
 		public static GUILayoutOption Width(float width) { return new GUILayoutOption(); }
-		public static GUILayoutOption Height(float height) { return new GUILayoutOption(); }
 	}
 }

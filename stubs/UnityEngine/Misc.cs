@@ -8,53 +8,36 @@ namespace UnityEngine
 {
 	public static class Time
 	{
-		internal static double timeD, unscaledD;
+		internal static double timeD;
 
 		public static float time => (float)timeD;
 		public static float deltaTime { get; private set; }
 		public static float smoothDeltaTime => deltaTime;
-		public static float unscaledTime => (float)unscaledD;
-		public static float unscaledDeltaTime { get; private set; }
-		public static float fixedDeltaTime { get; set; } = 0.02f;
-		public static float timeScale { get; set; } = 1f;
-		public static int frameCount => Engine.Frame;
-		public static float realtimeSinceStartup => (float)unscaledD;
-		public static float timeSinceLevelLoad => (float)timeD;
 
 		internal static void Advance(float dt)
 		{
-			unscaledDeltaTime = dt;
-			deltaTime = dt * timeScale;
-			timeD += deltaTime;
-			unscaledD += dt;
+			deltaTime = dt;
+			timeD += dt;
 		}
 
 		internal static void Reset()
 		{
-			timeD = unscaledD = 0;
-			deltaTime = unscaledDeltaTime = 0f;
-			fixedDeltaTime = 0.02f;
-			timeScale = 1f;
+			timeD = 0;
+			deltaTime = 0f;
 		}
 	}
 
 	public static class Debug
 	{
-		public static bool isDebugBuild => true;
 
 		public static void Log(object message) { Console.WriteLine(message); }
 		public static void Log(object message, Object context) { Log(message); }
-		public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
 		public static void LogWarning(object message) { Console.WriteLine("Warning: " + message); }
 		public static void LogWarning(object message, Object context) { LogWarning(message); }
-		public static void LogWarningFormat(string format, params object[] args) { LogWarning(string.Format(format, args)); }
 		public static void LogError(object message) { Console.WriteLine("Error: " + message); }
 		public static void LogError(object message, Object context) { LogError(message); }
-		public static void LogErrorFormat(string format, params object[] args) { LogError(string.Format(format, args)); }
 		public static void LogException(Exception exception) { Console.WriteLine("Exception: " + exception); }
 		public static void LogException(Exception exception, Object context) { LogException(exception); }
-		public static void DrawLine(Vector3 start, Vector3 end, Color color = default, float duration = 0f) { }
-		public static void DrawRay(Vector3 start, Vector3 dir, Color color = default, float duration = 0f) { }
 	}
 
 	public static class PlayerPrefs
@@ -117,7 +100,6 @@ namespace UnityEngine
 		internal static void Reset() { assets.Clear(); }
 	}
 
-	public enum KeyCode { None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32, UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276, Mouse0 = 323, Mouse1 = 324, Mouse2 = 325 }
 
 	public static class Input
 	{
@@ -126,18 +108,9 @@ namespace UnityEngine
 		static readonly int[] downFrame = { -1, -1, -1 }, upFrame = { -1, -1, -1 };
 
 		public static Vector3 mousePosition => mouse;
-		public static int touchCount => 0;
-		public static bool touchSupported => false;
 		public static bool GetMouseButton(int button) => held[button];
 		/// <summary>True from SetMouseButton(b, true) until the end of the next frame.</summary>
 		public static bool GetMouseButtonDown(int button) => Engine.Frame <= downFrame[button];
-		public static bool GetMouseButtonUp(int button) => Engine.Frame <= upFrame[button];
-		public static bool GetKey(KeyCode key) => false;
-		public static bool GetKeyDown(KeyCode key) => false;
-		public static bool GetKeyUp(KeyCode key) => false;
-		public static bool GetKey(string name) => false;
-		public static bool GetKeyDown(string name) => false;
-		public static float GetAxis(string axisName) => 0f;
 
 		/// <summary>Host side: moves the mouse.</summary>
 		public static void SetMousePosition(Vector3 position) { mouse = position; }
@@ -160,15 +133,12 @@ namespace UnityEngine
 	{
 		public static int width { get; private set; } = 1280;
 		public static int height { get; private set; } = 720;
-		public static float dpi => 96f;
 
 		/// <summary>Host side: sets the screen size.</summary>
 		public static void SetSize(int w, int h) { width = w; height = h; }
 	}
 
 	public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16, WebGLPlayer = 17 }
-
-	public enum NetworkReachability { NotReachable = 0, ReachableViaCarrierDataNetwork = 1, ReachableViaLocalAreaNetwork = 2 }
 
 	public static class Application
 	{
@@ -179,13 +149,8 @@ namespace UnityEngine
 
 		public static void OpenURL(string url) { openedUrls.Add(url); }
 		public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
-		public static bool isEditor => false;
-		public static bool isMobilePlatform => false;
 		public static bool isPlaying => true;
-		public static NetworkReachability internetReachability => NetworkReachability.ReachableViaLocalAreaNetwork;
 		public static string version => "1.0";
-		public static string identifier => "com.standin.game";
-		public static int targetFrameRate { get; set; } = -1;
 		public static void Quit() { }
 
 		public static string persistentDataPath
@@ -202,11 +167,6 @@ namespace UnityEngine
 		}
 	}
 
-	public static class SystemInfo
-	{
-		public static readonly string deviceUniqueIdentifier = Guid.NewGuid().ToString("N");
-	}
-
 	public static class Physics2D
 	{
 		public static Vector2 gravity { get; set; } = new Vector2(0f, -9.81f);
@@ -217,8 +177,6 @@ namespace UnityEngine
 	[AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
 	public abstract class PropertyAttribute : Attribute { }
 	public sealed class RangeAttribute : PropertyAttribute { public readonly float min, max; public RangeAttribute(float min, float max) { this.min = min; this.max = max; } }
-	public class HeaderAttribute : PropertyAttribute { public readonly string header; public HeaderAttribute(string header) { this.header = header; } }
-	public class TooltipAttribute : PropertyAttribute { public readonly string tooltip; public TooltipAttribute(string tooltip) { this.tooltip = tooltip; } }
 	[AttributeUsage(AttributeTargets.Field, AllowMultiple = true)] public class SpaceAttribute : PropertyAttribute { public SpaceAttribute() { } public SpaceAttribute(float height) { } }
 	public class TextAreaAttribute : PropertyAttribute { public TextAreaAttribute() { } public TextAreaAttribute(int minLines, int maxLines) { } }
 	public class MultilineAttribute : PropertyAttribute { public MultilineAttribute() { } public MultilineAttribute(int lines) { } }
@@ -230,9 +188,6 @@ namespace UnityEngine
 		public RequireComponent(Type requiredComponent, Type requiredComponent2) : this(requiredComponent) { m_Type1 = requiredComponent2; }
 		public RequireComponent(Type requiredComponent, Type requiredComponent2, Type requiredComponent3) : this(requiredComponent, requiredComponent2) { m_Type2 = requiredComponent3; }
 	}
-	public sealed class ExecuteInEditMode : Attribute { }
-	public sealed class DisallowMultipleComponent : Attribute { }
 	public sealed class AddComponentMenu : Attribute { public AddComponentMenu(string menuName) { } public AddComponentMenu(string menuName, int order) { } }
-	public sealed class ContextMenu : Attribute { public ContextMenu(string itemName) { } }
 	#endregion
 }

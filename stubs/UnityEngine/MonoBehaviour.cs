@@ -7,9 +7,7 @@ namespace UnityEngine
 	{
 		internal bool awoken, onEnabled, started;
 
-		public bool useGUILayout { get; set; } = true;
 
-		public static void print(object message) { Debug.Log(message); }
 
 		#region Coroutines
 		public Coroutine StartCoroutine(IEnumerator routine)
@@ -55,10 +53,6 @@ namespace UnityEngine
 		{
 			Engine.invokes.Add(new Engine.Invocation { owner = this, method = methodName, due = Time.timeD + time, rate = repeatRate });
 		}
-		public void CancelInvoke() { Engine.invokes.RemoveAll(i => i.owner == this); }
-		public void CancelInvoke(string methodName) { Engine.invokes.RemoveAll(i => i.owner == this && i.method == methodName); }
-		public bool IsInvoking() => Engine.invokes.Exists(i => i.owner == this);
-		public bool IsInvoking(string methodName) => Engine.invokes.Exists(i => i.owner == this && i.method == methodName);
 		#endregion
 	}
 }

@@ -25,7 +25,6 @@ namespace UnityEngine.Networking
 	public class UploadHandler : IDisposable
 	{
 		public byte[] data { get; protected set; }
-		public string contentType { get; set; }
 		public void Dispose() { }
 	}
 
@@ -63,8 +62,6 @@ namespace UnityEngine.Networking
 		public Result result { get; private set; }
 		public string error { get; private set; }
 		public bool isDone { get; private set; }
-		[Obsolete] public bool isNetworkError { get { return result == Result.ConnectionError; } }
-		[Obsolete] public bool isHttpError { get { return result == Result.ProtocolError; } }
 
 		public static UnityWebRequest Get(string uri) { return new UnityWebRequest(uri, "GET", new DownloadHandlerBuffer()); }
 

@@ -19,7 +19,6 @@ namespace UnityEngine
 			set { if (this is Component c && c.gameObject is GameObject g) g.objName = value; else objName = value ?? ""; }
 		}
 
-		public int GetInstanceID() => instanceId;
 
 		public static bool operator ==(Object x, Object y)
 		{
@@ -38,8 +37,6 @@ namespace UnityEngine
 		{
 			if (obj) Engine.pendingDestroy.Add((obj, Time.timeD + t));
 		}
-		public static void DestroyImmediate(Object obj) { Engine.DestroyNow(obj); }
-		public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) { Engine.DestroyNow(obj); }
 		public static void DontDestroyOnLoad(Object target) { }
 		#endregion
 

@@ -8,20 +8,13 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
 
 	public class Camera : Behaviour
 	{
 		public bool orthographic { get; set; }
 		public float orthographicSize { get; set; } = 5;
-		public float fieldOfView { get; set; } = 60;
 		public float aspect { get { return (float)Screen.width / Screen.height; } }
 		public Color backgroundColor { get; set; }
-		public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
-		public float depth { get; set; }
-		public int cullingMask { get; set; } = -1;
-		public float nearClipPlane { get; set; } = 0.3f;
-		public float farClipPlane { get; set; } = 1000;
 
 		/// <summary>The first enabled camera on an active object tagged "MainCamera".</summary>
 		public static Camera main
@@ -59,9 +52,7 @@ namespace UnityEngine
 		Material shared;
 
 		public bool enabled { get; set; } = true;
-		public bool isVisible { get { return false; } }
 		public int sortingOrder { get; set; }
-		public string sortingLayerName { get; set; } = "Default";
 		public Material sharedMaterial { get { return shared; } set { shared = value; } }
 
 		/// <summary>Like Unity: unless this renderer owns its material, the get replaces it with an owned copy.</summary>
@@ -79,16 +70,12 @@ namespace UnityEngine
 			}
 		}
 
-		public Material[] sharedMaterials { get { return shared == null ? new Material[0] : new[] { shared }; } set { sharedMaterial = value.Length > 0 ? value[0] : null; } }
-		public Material[] materials { get { return shared == null ? new Material[0] : new[] { material }; } set { material = value.Length > 0 ? value[0] : null; } }
 	}
 
 	public class SpriteRenderer : Renderer
 	{
 		public Sprite sprite { get; set; }
 		public Color color { get; set; } = new Color(1, 1, 1, 1);
-		public bool flipX { get; set; }
-		public bool flipY { get; set; }
 		public Vector2 size { get; set; } = new Vector2(1, 1);
 	}
 
@@ -106,23 +93,11 @@ namespace UnityEngine
 		}
 		public float startWidth { get; set; } = 1;
 		public float endWidth { get; set; } = 1;
-		public float widthMultiplier { get; set; } = 1;
 		public Color startColor { get; set; } = new Color(1, 1, 1, 1);
-		public Color endColor { get; set; } = new Color(1, 1, 1, 1);
-		public bool useWorldSpace { get; set; } = true;
 		public bool loop { get; set; }
 
 		public void SetPosition(int index, Vector3 position) { points[index] = position; }
-		public Vector3 GetPosition(int index) { return points[index]; }
 
-		public void SetPositions(Vector3[] positions) { Array.Copy(positions, points, Math.Min(positions.Length, points.Length)); }
-
-		public int GetPositions(Vector3[] positions)
-		{
-			int n = Math.Min(positions.Length, points.Length);
-			Array.Copy(points, positions, n);
-			return n;
-		}
 	}
 
 	public class ParticleSystem : Component
@@ -130,9 +105,6 @@ namespace UnityEngine
 		bool playing, paused;
 
 		public bool isPlaying { get { return playing && !paused; } }
-		public bool isPaused { get { return paused; } }
-		public bool isStopped { get { return !playing; } }
-		public bool isEmitting { get { return isPlaying; } }
 
 		public void Play(bool withChildren = true) { Set(withChildren, true, false); }
 		public void Stop(bool withChildren = true) { Set(withChildren, false, false); }
@@ -176,8 +148,6 @@ namespace UnityEngine
 		public Shader shader { get; set; }
 		public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
 		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
-		public Vector2 mainTextureOffset { get { return GetTextureOffset("_MainTex"); } set { SetTextureOffset("_MainTex", value); } }
-		public Vector2 mainTextureScale { get { return GetTextureScale("_MainTex"); } set { SetTextureScale("_MainTex", value); } }
 
 		T Get<T>(string key, T fallback)
 		{
@@ -185,7 +155,6 @@ namespace UnityEngine
 			return properties.TryGetValue(key, out value) ? (T)value : fallback;
 		}
 
-		public bool HasProperty(string name) { return properties.ContainsKey(name); }
 		public void SetTexture(string name, Texture value) { properties[name] = value; }
 		public Texture GetTexture(string name) { return Get<Texture>(name, null); }
 		public void SetColor(string name, Color value) { properties[name] = value; }

@@ -15,7 +15,6 @@ namespace UnityEngine.SceneManagement
 		}
 		public string name { get; }
 		public int buildIndex { get; }
-		public bool isLoaded { get { return name != null; } }
 	}
 
 	public class SceneManager
@@ -26,7 +25,6 @@ namespace UnityEngine.SceneManagement
 
 		public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
 
-		public static Scene GetActiveScene() { return active; }
 
 		public static void LoadScene(string sceneName, LoadSceneMode mode = LoadSceneMode.Single) { Load(new Scene(sceneName, active.name == sceneName ? active.buildIndex : -1), mode); }
 		public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode = LoadSceneMode.Single) { Load(new Scene("Scene" + sceneBuildIndex, sceneBuildIndex), mode); }

@@ -1,26 +1,16 @@
-// Stand-in for the Unity engine: UI (TextAnchor, Canvas, CanvasGroup, and UnityEngine.UI's Graphic, Image, RawImage,
-// Text, Selectable, Button, Toggle, ScrollRect). Values are kept; nothing is laid out, rendered or raycast.
+// Stand-in for the Unity engine: UI (TextAnchor, CanvasGroup, and UnityEngine.UI's Graphic, Image, Text, Selectable,
+// Button, ScrollRect). Values are kept; nothing is laid out, rendered or raycast.
 // ScrollRect keeps its normalized positions as values (content is not moved) and raises onValueChanged when they change.
 using UnityEngine.Events;
 
 namespace UnityEngine
 {
 	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
-	public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
-
-	public class Canvas : Behaviour
-	{
-		public RenderMode renderMode { get; set; }
-		public Camera worldCamera { get; set; }
-		public int sortingOrder { get; set; }
-		public float scaleFactor { get; set; } = 1;
-	}
 
 	public class CanvasGroup : Behaviour
 	{
 		public float alpha { get; set; } = 1;
 		public bool interactable { get; set; } = true;
-		public bool blocksRaycasts { get; set; } = true;
 	}
 }
 
@@ -29,30 +19,18 @@ namespace UnityEngine.UI
 	public class Graphic : MonoBehaviour
 	{
 		public virtual Color color { get; set; } = new Color(1, 1, 1, 1);
-		public bool raycastTarget { get; set; } = true;
-		public RectTransform rectTransform { get { return transform as RectTransform; } }
 	}
 
 	public class MaskableGraphic : Graphic
 	{
-		public bool maskable { get; set; } = true;
 	}
 
 	public class Image : MaskableGraphic
 	{
 		public enum Type { Simple, Sliced, Tiled, Filled }
-		Sprite overridden;
 		public Sprite sprite { get; set; }
-		public Sprite overrideSprite { get { return overridden != null ? overridden : sprite; } set { overridden = value; } }
 		public Type type { get; set; }
 		public float fillAmount { get; set; } = 1;
-		public bool preserveAspect { get; set; }
-	}
-
-	public class RawImage : MaskableGraphic
-	{
-		public Texture texture { get; set; }
-		public Rect uvRect { get; set; } = new Rect(0, 0, 1, 1);
 	}
 
 	public class Text : MaskableGraphic
@@ -73,18 +51,6 @@ namespace UnityEngine.UI
 		public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
 	}
 
-	public class Toggle : Selectable
-	{
-		[System.Serializable] public class ToggleEvent : UnityEvent<bool> { }
-		bool on;
-		public ToggleEvent onValueChanged { get; set; } = new ToggleEvent();
-		public bool isOn
-		{
-			get { return on; }
-			set { if (on == value) return; on = value; onValueChanged.Invoke(value); }
-		}
-	}
-
 	public class ScrollRect : MonoBehaviour
 	{
 		[System.Serializable] public class ScrollRectEvent : UnityEvent<Vector2> { }
@@ -92,7 +58,6 @@ namespace UnityEngine.UI
 		public RectTransform content { get; set; }
 		public bool horizontal { get; set; } = true;
 		public bool vertical { get; set; } = true;
-		public bool inertia { get; set; } = true;
 		public Vector2 velocity { get; set; }
 		public ScrollRectEvent onValueChanged { get; set; } = new ScrollRectEvent();
 		public Vector2 normalizedPosition
@@ -101,7 +66,6 @@ namespace UnityEngine.UI
 			set { if (value.x == position.x && value.y == position.y) return; position = value; onValueChanged.Invoke(value); }
 		}
 		public float horizontalNormalizedPosition { get { return position.x; } set { normalizedPosition = new Vector2(value, position.y); } }
-		public float verticalNormalizedPosition { get { return position.y; } set { normalizedPosition = new Vector2(position.x, value); } }
 		public void StopMovement() { velocity = new Vector2(0, 0); }
 	}
 }

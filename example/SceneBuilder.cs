@@ -132,7 +132,6 @@ namespace Example
 			select.next = Go("Next", levelSelect);
 			prevButton = Btn(select.prev, scroll.PreviousPage);
 			nextPageButton = Btn(select.next, scroll.NextPage);
-			scroll.onPageChanged += select.UpdateButtons;
 			homeButton = Btn(Go("Home", levelSelect), gameManager.ForceGameSelectionScene);
 			unlock = Add<UnlockLevel>(Go("LockedPage", levelSelect));
 			unlock.snapScrollRect = scroll;

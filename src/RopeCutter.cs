@@ -6,7 +6,7 @@ using System.Collections.Generic;
 /// The knife. While the mouse button is held, the way the pointer moved since the last frame is a
 /// cut: a rope of MainController.instance.chainHolders with a link within reach of that segment is
 /// cut at that link. Cutting is off until Enable, for the seconds given to Disable, and while the
-/// game lacks priority or interaction.
+/// game lacks priority or interaction, and while a slider is dragged.
 /// </summary>
 public class RopeCutter : MonoBehaviour
 {
@@ -57,7 +57,7 @@ public class RopeCutter : MonoBehaviour
 
 	bool CanCut()
 	{
-		if (!isEnabled || Time.time < disabledUntil)
+		if (!isEnabled || Time.time < disabledUntil || GameState.usingSlider)
 			return false;
 		return TALNETRO.TalnetroGameConnector.Instance.MiniGameManager.GameHasPriority() && TALNETRO.TalnetroGameConnector.Instance.MiniGameManager.InteractionAllowed();
 	}
@@ -82,16 +82,14 @@ public class RopeCutter : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The link's joint goes, the rope's line and links disappear, and the cut is raised once.
+	/// The link's joint goes and the cut is raised once. The links stay, so the cut's listeners can
+	/// let the freed part follow the candy.
 	/// </summary>
 	void CutRope(Transform chainHolder, Transform link)
 	{
 		HingeJoint2D joint = link.GetComponent<HingeJoint2D>();
 		if (joint != null)
 			Destroy(joint);
-		UseLineRenderer line = chainHolder.GetComponent<UseLineRenderer>();
-		if (line != null)
-			line.Disappear();
 		if (onCutRope != null) onCutRope(chainHolder);
 	}
 

@@ -11,6 +11,7 @@ public class SelectLevelController : BaseController
 	protected override void Start()
 	{
 		base.Start();
+		scrollRect.onPageChanged += UpdateButtons;
 	}
 
 	void OnEnable()

@@ -130,6 +130,8 @@ public class GameJobsTests : TestBase, IDisposable
 		Assert.False(s.select.next.activeSelf);
 		SceneBuilder.Tap(s.prevButton);
 		Assert.True(s.select.next.activeSelf);
+		for (int i = 0; i < 3; i++) SceneBuilder.Tap(s.prevButton);
+		Assert.False(s.select.prev.activeSelf);
 		Assert.Empty(Engine.Exceptions);
 	}
 
@@ -155,7 +157,10 @@ public class GameJobsTests : TestBase, IDisposable
 		s.CutRope();
 		Assert.Empty(s.main.chainHolders);
 		Assert.Empty(candy.GetComponents<DistanceJoint2D>());
-		Assert.True(rope == null || rope.childCount == 0);
+		Transform last = rope.GetChild(rope.childCount - 1);
+		s.MoveCandy(new Vector3(2, -1, 0));
+		Engine.Step();
+		Assert.True(Vector3.Distance(candy.transform.position, last.position) < 0.2f);
 		Assert.Empty(Engine.Exceptions);
 	}
 
@@ -174,6 +179,35 @@ public class GameJobsTests : TestBase, IDisposable
 		Engine.Run(0.2f);
 		Assert.Null(s.main.activeLevelRoot.Find("Star3"));
 		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void Stars_BobUpAndDownTheirPath_TurningBackAtBothEnds()
+	{
+		// A star bobs 0.07 below and above its start at 0.1 units a second, 1.4 s a way.
+		var star = new GameObject("Star").AddComponent<Star>();
+		var turns = new List<double>();
+		var turnTimes = new List<float>();
+		float last = 0;
+		int direction = 0;
+		for (int i = 0; i < 6 * 60; i++)
+		{
+			Engine.Step();
+			float y = star.transform.position.y;
+			int d = Math.Abs(y - last) < 1e-6f ? 0 : Math.Sign(y - last);
+			if (d != 0 && direction != 0 && d != direction)
+			{
+				turns.Add(Math.Round(last, 3));
+				turnTimes.Add(Time.time);
+			}
+			if (d != 0)
+				direction = d;
+			last = y;
+		}
+
+		// From the lower end (where it starts) up, then back down the whole way, and up again.
+		Assert.Equal(new[] { -0.07, 0.07, -0.07 }, turns.GetRange(0, 3));
+		Assert.InRange(turnTimes[2] - turnTimes[1], 1.35f, 1.45f);
 	}
 
 	[Fact]
@@ -318,7 +352,6 @@ public class GameJobsTests : TestBase, IDisposable
 	public void Pause_WhileThePlatformHoldsTheGame_TweensStopTheCandyFreezesAndTheLightningHoldsItsTimer()
 	{
 		SceneBuilder s = Play(2, "30");
-		s.CutRope();
 		Candy candy = s.candy;
 		candy.rb.velocity = new Vector2(1, -3);
 		Transform star = s.main.activeLevelRoot.Find("Star0");
@@ -333,12 +366,16 @@ public class GameJobsTests : TestBase, IDisposable
 		Assert.True(candy.rb.isKinematic);
 		Assert.Equal(Vector2.zero, candy.rb.velocity);
 		Assert.True(bolt.activeSelf);
+		s.CutRope();
+		Assert.Single(s.main.chainHolders);
 
 		s.foreground.PressButton(1);
 		Engine.Run(0.4f);
 		Assert.False(s.ww.Paused);
 		Assert.False(candy.rb.isKinematic);
 		Assert.Equal(new Vector2(1, -3), candy.rb.velocity);
+		s.CutRope();
+		Assert.Empty(s.main.chainHolders);
 		Assert.NotEqual(held, star.position);
 		Engine.Run(3.3f);
 		Assert.False(bolt.activeSelf);
@@ -513,6 +550,8 @@ public class GameJobsTests : TestBase, IDisposable
 		}
 		Assert.Equal(slider.sliderLength, slider.transform.localPosition.x, 3);
 		Assert.Equal(0, slider.transform.localPosition.y, 3);
+		s.CutRope();
+		Assert.Single(s.main.chainHolders);
 		slider.SendMessage("OnMouseUp");
 		Assert.True(slider.rb.isKinematic);
 		Assert.Empty(Engine.Exceptions);
@@ -522,13 +561,16 @@ public class GameJobsTests : TestBase, IDisposable
 	public void CircleSuspension_ACandyEnteringMakesARopeToIt()
 	{
 		SceneBuilder s = Play(2, "30");
-		s.CutRope();
+		Transform hookRope = s.main.chainHolders[0];
 		CircleSuspension hold = s.Find<CircleSuspension>("Suspension");
 		Collider2D circle = hold.transform.Find("Circle").GetComponent<Collider2D>();
 		s.MoveCandy(hold.transform.position + Vector3.left);
 		SceneBuilder.Contact(circle, s.candyCollider);
 		SceneBuilder.Contact(circle, s.candyCollider);
+		Assert.Equal(2, s.main.chainHolders.Count);
+		s.CutRope(hookRope);
 		Transform rope = Assert.Single(s.main.chainHolders);
+		Assert.NotSame(hookRope, rope);
 		Assert.Equal(rope, Assert.Single(s.candy.GetConnectedChainHolders()));
 		Assert.Same(hold.transform, Assert.Single(s.main.suspensions));
 		Assert.Same(hold.GetComponent<Rigidbody2D>(), Assert.Single(s.candy.GetComponents<DistanceJoint2D>()).connectedBody);

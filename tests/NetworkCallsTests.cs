@@ -19,7 +19,7 @@ public abstract class NetworkTestBase : TestBase, IDisposable
 {
 	protected readonly RestServerStandIn server = new RestServerStandIn();
 	protected readonly List<string> log = new List<string>();
-	protected static readonly string ClosedUrl = ClosedPortUrl();
+	internal static readonly string ClosedUrl = ClosedPortUrl();
 	/// <summary>The path of the call Make built last.</summary>
 	protected string path;
 
@@ -41,7 +41,7 @@ public abstract class NetworkTestBase : TestBase, IDisposable
 		if (!NetworkCommunication.Instance.isOnline)
 		{
 			NetworkCommunication.BaseUrl = server.Url;
-			NetworkCommunication.Instance.GetUserPot();
+			NetworkCommunication.Instance.AddUserAchievement("G", "1");
 			Settle();
 		}
 		server.Dispose();

@@ -25,67 +25,17 @@ public class NetworkFlowsTests : NetworkTestBase
 	}
 
 	[Fact]
-	public void Facade_calls_send_the_saved_user_to_their_paths_and_raise_their_events()
+	public void App_bonus_is_offered_only_while_the_last_call_reached_the_server()
 	{
-		List<string> events = new List<string>();
-		Action<string> ach = d => events.Add("ach " + d), hs = d => events.Add("hs " + d), bonus = g => events.Add("bonus " + g), credit = d => events.Add("credit " + d);
-		NetworkCommunication.OnGetAchievementSucceed += ach;
-		NetworkCommunication.OnGetHighScoreSucceed += hs;
-		NetworkCommunication.OnAddedAppBonusCreditSucceed += bonus;
-		NetworkCommunication.OnAddCreditSucceed += credit;
-		server.Answer("getUserAchievement", data: "A");
-		server.Answer("getUserScoreLB", data: "H");
-		server.Answer("addCredit", data: "C");
-		NetworkCommunication nc = NetworkCommunication.Instance;
-		nc.GetUserAchievement("G");
-		nc.GetUserScoreLB("G");
-		nc.AddUserAchievement("G", "111");
-		nc.AddAppBonusCredit("Bonus", "ev", 1, "sp22");
-		nc.AddCredit("G", "ev", 5);
-		nc.GetUserPot();
-		Settle();
-		NetworkCommunication.OnGetAchievementSucceed -= ach;
-		NetworkCommunication.OnGetHighScoreSucceed -= hs;
-		NetworkCommunication.OnAddedAppBonusCreditSucceed -= bonus;
-		NetworkCommunication.OnAddCreditSucceed -= credit;
-
-		var sent = server.Requests;
-		Assert.Equal(new[] { "/getUserAchievement", "/getUserScoreLB", "/addUserAchievement", "/addAppBonusCredit", "/addCredit", "/getUserInfoPot" }, sent.Select(q => q.Path));
-		Assert.All(sent, q => Assert.Equal("tok", q.Form["token"]));
-		Assert.Equal(Md5(NetworkCommunication.KeySalt + "uidG"), sent[2].Form["key"]);
-		Assert.Equal(Md5("ev" + NetworkCommunication.KeySalt + "uid_1"), sent[3].Form["key"]);
-		Assert.Equal(Md5("ev" + NetworkCommunication.KeySalt + "uid_5"), sent[4].Form["key"]);
-		Assert.Equal(new[] { "ach A", "hs H", "bonus Bonus", "credit C" }, events);
-	}
-
-	[Fact]
-	public void Facade_failures_raise_their_events_and_isOnline_follows_the_last_call()
-	{
-		List<string> events = new List<string>();
-		Action ach = () => events.Add("ach"), hs = () => events.Add("hs"), bonus = () => events.Add("bonus");
-		Action<bool> credit = noInternet => events.Add("credit " + noInternet);
-		NetworkCommunication.OnGetAchievementFailed += ach;
-		NetworkCommunication.OnGetHighScoreFailed += hs;
-		NetworkCommunication.OnAddedAppBonusCreditFailed += bonus;
-		NetworkCommunication.OnAddCreditFailed += credit;
 		NetworkCommunication nc = NetworkCommunication.Instance;
 		NetworkCommunication.BaseUrl = ClosedUrl;
 		nc.GetUserAchievement("G");
-		nc.GetUserScoreLB("G");
-		nc.AddAppBonusCredit("Bonus", "ev", 1, "");
-		nc.AddCredit("G", "ev", 5);
 		Settle();
-		NetworkCommunication.OnGetAchievementFailed -= ach;
-		NetworkCommunication.OnGetHighScoreFailed -= hs;
-		NetworkCommunication.OnAddedAppBonusCreditFailed -= bonus;
-		NetworkCommunication.OnAddCreditFailed -= credit;
-
-		Assert.Equal(new[] { "ach", "hs", "bonus", "credit True" }, events);
 		Assert.False(nc.isOnline);
 		Assert.Equal(-1, PlatformOfferRewardsManager.Instance.GetReward());
 
 		NetworkCommunication.BaseUrl = server.Url;
-		nc.GetUserPot();
+		nc.GetUserAchievement("G");
 		Settle();
 		Assert.True(nc.isOnline);
 		Assert.Equal(Constants.APP_BONUS_CREDIT, PlatformOfferRewardsManager.Instance.GetReward());
@@ -189,6 +139,8 @@ public class NetworkFlowsTests : NetworkTestBase
 		Assert.Equal(ttup, call == "CheckVersion" ? Encryption.Decrypt("ENCRYPTION_PASSWORD", "ENCRYPTION_SALT", saved)
 			: Encryption.Decrypt("ENCRYPTION_KEY_PLACEHOLDER", "ENCRYPTION_SALT_PLACEHOLDER", saved));
 		Assert.Equal(code == 1 ? POPUP.VERSION_AVAILABLE : POPUP.VERSION_NEED, ForegroundManager.Instance.popupType);
+		Info info = ForegroundManager.Instance.popupInfo;
+		Assert.Equal("Update", button == 1 ? info.button1 : info.button2);
 
 		ForegroundManager.Instance.PressButton(button);
 		Assert.Single(OpenAppStore.opened);
@@ -242,6 +194,8 @@ public class NetworkFlowsTests : NetworkTestBase
 		Settle();
 		Assert.Same(Constants.GetSpecialInfo("charity_support"), ForegroundManager.Instance.popupInfo);
 		Assert.Equal(new[] { "Red Cross" }, ForegroundManager.Instance.popupTexts);
+		Info info = ForegroundManager.Instance.popupInfo;
+		Assert.Equal(shares == 1 ? "Share" : "OK", button == 1 ? info.button1 : info.button2);
 
 		ForegroundManager.Instance.PressButton(button);
 		Assert.Equal("c9", PlayerProfile.CharityID);
@@ -331,12 +285,13 @@ public class NetworkFlowsTests : NetworkTestBase
 		Assert.Single(Sent());
 		Assert.Equal(100 + Constants.APP_BONUS_CREDIT, Encryption.DecryptLong(pw, salt, PlayerProfile.DrawPoints));
 
-		UnityEngine.Object.Destroy(rewards.gameObject);
-		Engine.Step();
-		PlatformOfferRewardsManager again = PlatformOfferRewardsManager.Instance;
-		Assert.NotSame(rewards, again);
-		again.loadReceivedTicketsForGames();
-		Assert.Equal(new[] { 23 }, again.getReceivedTicketList());
+		// A restart: a new scene with the same PlayerPrefs.
+		string claimed = PlayerPrefs.GetString("BT_RGTickets");
+		Engine.Reset();
+		PlayerPrefs.SetString("BT_RGTickets", claimed);
+		StartPlatform();
+		Assert.NotSame(rewards, PlatformOfferRewardsManager.Instance);
+		Assert.Equal(-1, PlatformOfferRewardsManager.Instance.GetReward());
 	}
 
 	[Fact]

@@ -110,14 +110,21 @@ public class PlatformDataTests : TestBase, IDisposable
 		TalnetroGameConnector.Instance.AddEventToScoreWithPosition("GameWackyWarp-TicketEvent", Vector3.zero);
 		Assert.Empty(Sent("/addCredit"));
 
+		// No connection at this game over: the queue stays for the next one.
+		NetworkCommunication.BaseUrl = NetworkTestBase.ClosedUrl;
+		TalnetroGameConnector.Instance.TransitionToGameOver(score);
+		Engine.Step();
+		Engine.Step();
+		NetworkCommunication.BaseUrl = server.Url;
+		TalnetroGameConnector.Instance.AddEventToScore("GameWackyWarp-ScoreEvent");
 		TalnetroGameConnector.Instance.TransitionToGameOver(score);
 		Engine.Step();
 		Engine.Step();
 		RestServerStandIn.Request credit = Assert.Single(Sent("/addCredit"));
-		Assert.Equal("{\"GameWackyWarp-TicketEvent\":2,\"GameWackyWarp-ScoreEvent\":1}", credit.Form["combo"]);
+		Assert.Equal("{\"GameWackyWarp-TicketEvent\":2,\"GameWackyWarp-ScoreEvent\":2}", credit.Form["combo"]);
 		Assert.False(credit.Form.ContainsKey("num"));
 
-		// The queue was emptied by the send: the next game over has nothing to send.
+		// The server accepted the queue: the next game over has nothing to send.
 		TalnetroGameConnector.Instance.TransitionToGameOver(score);
 		Engine.Step();
 		Engine.Step();
@@ -142,9 +149,10 @@ public class PlatformDataTests : TestBase, IDisposable
 		HttpListener pictures = ServePng(200, 100, out url);
 		PlayerPrefs.SetString("BigTimeWinnerImageUrl", url);
 		Constants.IS_DRAWING = true;
+		server.Answer("getUserInfoPot", data: "{\"lastDrawCredit\": 12000, \"drawViewed\": true}");
 
 		// The draw screen as the editor holds it: strip, bar and the vortex with its parts.
-		var strip = new GameObject("Strip").AddComponent<StripPanel>();
+		var strip = ForegroundManager.Instance.stripPanel = new GameObject("Strip").AddComponent<StripPanel>();
 		strip.ShowDrawMessage();
 		var barObject = new GameObject("Bar");
 		barObject.SetActive(false);
@@ -234,6 +242,10 @@ public class PlatformDataTests : TestBase, IDisposable
 		Assert.Equal("Anna Lee", name.text);
 		vortex.SetName("No One", "lee", 5);
 		Assert.Equal("No winner", name.text);
+
+		// The server's last draw credit picks the next sponsored moment.
+		Child<AnimationEvent>(new GameObject("Draw"), "Events").SwitchScene();
+		Assert.Equal("ticket_10K", Kiip.savedMoments.Last());
 	}
 
 	[Fact]

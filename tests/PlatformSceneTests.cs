@@ -183,7 +183,11 @@ public class PlatformSceneTests : TestBase, IDisposable
 		Assert.Equal(0, platform.tutorialStep);
 		Assert.Equal(1, platform.maxTutorialStep);
 
+		Application.systemLanguage = SystemLanguage.German;
 		connector.ShowInGameTutorial();
+		Assert.Equal("Wische über das Seil, um es zu schneiden!", text.text);
+		Application.systemLanguage = SystemLanguage.French;
+		tutorial.FadeIn();
 		Assert.Equal("Swipe across the rope to cut it!", text.text);
 		Assert.False(connector.IsTutorialReady());
 		Engine.Run(0.25f);
@@ -200,7 +204,8 @@ public class PlatformSceneTests : TestBase, IDisposable
 		Assert.False(connector.IsTutorialReady());
 		Engine.Run(0.25f);
 		Assert.Equal(0f, root.GetComponent<CanvasGroup>().alpha);
-		Assert.False(clone.IsPlaying);
+		Engine.Run(tutorial.StopFor + clone.moveTime);
+		Assert.Equal(0.65f * Screen.width, clone.transform.position.x, 2);
 
 		connector.FinishedStepTutorial();
 		Assert.Equal(1, PlayerPrefs.GetInt("BigTimeInGameTutorialSlot001"));

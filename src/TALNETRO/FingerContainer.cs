@@ -18,11 +18,6 @@ namespace TALNETRO
         private float _moved;
         private float _waited;
 
-        public bool IsPlaying
-        {
-            get { return _isUpdating; }
-        }
-
         public void Initialize(Finger finger, float stopFor)
         {
             _positions = finger.Positions;

@@ -1,3 +1,5 @@
+using UnityEngine;
+
 namespace TALNETRO
 {
     /// <summary>
@@ -17,10 +19,27 @@ namespace TALNETRO
             }
         }
 
-        // A code such as "en", "de" or "zh-CHS"; nothing in this build picks another language than "en".
+        // The device language's code, as FingerTutorial compares it: "de", "es", "fr", "it", "ja",
+        // "ko", "pt", "ru", "zh-CHS" or "zh-CHT"; any other language is "en".
         public string LanguageCode
         {
-            get { return "en"; }
+            get
+            {
+                switch (Application.systemLanguage)
+                {
+                    case SystemLanguage.German: return "de";
+                    case SystemLanguage.Spanish: return "es";
+                    case SystemLanguage.French: return "fr";
+                    case SystemLanguage.Italian: return "it";
+                    case SystemLanguage.Japanese: return "ja";
+                    case SystemLanguage.Korean: return "ko";
+                    case SystemLanguage.Portuguese: return "pt";
+                    case SystemLanguage.Russian: return "ru";
+                    case SystemLanguage.ChineseSimplified: return "zh-CHS";
+                    case SystemLanguage.ChineseTraditional: return "zh-CHT";
+                    default: return "en";
+                }
+            }
         }
     }
 }

@@ -32,10 +32,6 @@ namespace TALNETRO
 		/// <summary>Raised with the game name the credit was sent for.</summary>
 		public static event Action<string> OnAddedAppBonusCreditSucceed;
 		public static event Action OnAddedAppBonusCreditFailed;
-		/// <summary>Raised with the server's data.</summary>
-		public static event Action<string> OnAddCreditSucceed;
-		/// <summary>Raised with true when the server could not be reached.</summary>
-		public static event Action<bool> OnAddCreditFailed;
 		#endregion
 
 		private static NetworkCommunication _instance;
@@ -57,13 +53,13 @@ namespace TALNETRO
 		public void GetUserScoreLB(string gameId)
 		{
 			Send(new LanlaTix.GetUserScoreLB(REST.GET_USER_SCORE_LB, BaseUrl + "getUserScoreLB", UserToken, string.Empty, KeySalt, UserId, gameId),
-				(rest, data) => OnGetHighScoreSucceed?.Invoke(data), (rest, noInternet) => OnGetHighScoreFailed?.Invoke());
+				(rest, data) => { if (OnGetHighScoreSucceed != null) OnGetHighScoreSucceed(data); }, (rest, noInternet) => { if (OnGetHighScoreFailed != null) OnGetHighScoreFailed(); });
 		}
 
 		public void GetUserAchievement(string gameId)
 		{
 			Send(new LanlaTix.GetUserAchievement(REST.GET_USER_ACHIEVEMENT, BaseUrl + "getUserAchievement", UserToken, gameId),
-				(rest, data) => OnGetAchievementSucceed?.Invoke(data), (rest, noInternet) => OnGetAchievementFailed?.Invoke());
+				(rest, data) => { if (OnGetAchievementSucceed != null) OnGetAchievementSucceed(data); }, (rest, noInternet) => { if (OnGetAchievementFailed != null) OnGetAchievementFailed(); });
 		}
 
 		public void AddUserAchievement(string gameId, string data)
@@ -74,20 +70,29 @@ namespace TALNETRO
 		public void AddAppBonusCredit(string gameName, string eventId, long num, string code)
 		{
 			Send(new LanlaTix.AddAppBonusCredit(REST.ADD_APP_BONUS_CREDIT, BaseUrl + "addAppBonusCredit", UserToken, eventId, KeySalt, UserId, num.ToString(), gameName, code),
-				(rest, data) => OnAddedAppBonusCreditSucceed?.Invoke(gameName), (rest, noInternet) => OnAddedAppBonusCreditFailed?.Invoke());
+				(rest, data) => { if (OnAddedAppBonusCreditSucceed != null) OnAddedAppBonusCreditSucceed(gameName); }, (rest, noInternet) => { if (OnAddedAppBonusCreditFailed != null) OnAddedAppBonusCreditFailed(); });
 		}
 
-		/// <summary>A non-empty addCreditEvents is sent alone as the "combo" field.</summary>
+		/// <summary>
+		/// A non-empty addCreditEvents is sent alone as the "combo" field. The queue it was made from is
+		/// emptied once the server accepts it; otherwise it stays for the next game over, unless
+		/// AddCredit's own answer empties it.
+		/// </summary>
 		public void AddCredit(string gameId, string eventId, long num, string code = "", string addCreditEvents = "")
 		{
 			Send(new LanlaTix.AddCredit(REST.ADD_CREDIT, BaseUrl + "addCredit", UserToken, addCreditEvents, eventId, KeySalt, UserId, num.ToString(), gameId, code),
-				(rest, data) => OnAddCreditSucceed?.Invoke(data), (rest, noInternet) => OnAddCreditFailed?.Invoke(noInternet));
+				(rest, data) => { if (addCreditEvents != string.Empty) ScoreManager.Instance.ResetQueueCredit(); }, null);
 		}
 
-		/// <summary>Asks for the user's info after a draw (the pot's user info call).</summary>
+		/// <summary>
+		/// Asks for the user's info after a draw (the pot's user info call) and keeps its lastDrawCredit,
+		/// encrypted as AnimationEvent reads it.
+		/// </summary>
 		public void GetUserPot()
 		{
-			Send(new LanlaTix.GetUserInfoPot(REST.GET_USER_INFO_POT, BaseUrl + "getUserInfoPot", UserToken), null, null);
+			Send(new LanlaTix.GetUserInfoPot(REST.GET_USER_INFO_POT, BaseUrl + "getUserInfoPot", UserToken),
+				(rest, data) => PlayerProfile.LastDrawCredit = Encryption.Encrypt("CONFIG_KEY_PLACEHOLDER", "CONFIG_VALUE_KEY_PLACEHOLDER",
+					Newtonsoft.Json.JsonConvert.DeserializeObject<UserInfo>(data).lastDrawCredit), null);
 		}
 		#endregion
 

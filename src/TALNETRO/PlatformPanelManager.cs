@@ -178,10 +178,11 @@ namespace TALNETRO
         protected virtual void Start()
         {
             // The app has loaded: open the game selection and fetch the game's achievements, so
-            // StartGame finds the server's star string.
+            // StartGame finds the server's star string, and load the app bonuses already claimed.
             SwitchScene(SCENE.MAIN, PANEL.GAME_SELECTION);
             _isSetChallenge = true;
             MiniGameProperties.Instance.GetGameAchievements();
+            PlatformOfferRewardsManager.Instance.loadReceivedTicketsForGames();
         }
 
         protected virtual void Update()

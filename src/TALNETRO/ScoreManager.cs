@@ -10,9 +10,6 @@ namespace TALNETRO
     /// </summary>
     public class ScoreManager
     {
-        // The game id the platform's server knows this game by.
-        private const string GAME_ID = "GameWackyWarp";
-
         private static ScoreManager _instance;
 
         public static ScoreManager Instance
@@ -59,8 +56,8 @@ namespace TALNETRO
 
         /// <summary>
         /// Sends the queued events as one AddCredit whose combo is the JSON object event id →
-        /// count, e.g. {"GameWackyWarp-TicketEvent":2}, then empties the queue. Nothing is sent
-        /// when the queue is empty.
+        /// count, e.g. {"GameWackyWarp-TicketEvent":2}, for the platform's game. The queue stays until
+        /// the server accepts it. Nothing is sent when the queue is empty.
         /// </summary>
         public void SendQueuedCredits()
         {
@@ -71,12 +68,11 @@ namespace TALNETRO
             foreach (int count in queue.Values)
                 total += count;
             string combo = JsonConvert.SerializeObject(queue);
-            OfflineCache.Instance.Data.QueueCredits = null;
-            NetworkCommunication.Instance.AddCredit(GAME_ID, "combo", total, string.Empty, combo);
+            NetworkCommunication.Instance.AddCredit(PlatformPanelManager.Instance.gameName, "combo", total, string.Empty, combo);
         }
 
         /// <summary>
-        /// Drops the queued events without sending them.
+        /// Empties the queue of events.
         /// </summary>
         public void ResetQueueCredit()
         {

@@ -59,6 +59,7 @@ namespace UnityEngine
 			Resources.Reset();
 			Physics2D.gravity = new Vector2(0f, -9.81f);
 			Application.openedUrls.Clear();
+			Application.systemLanguage = Application.MachineLanguage();
 			Random.InitState(0);
 			onReset?.Invoke();
 			Exceptions.Clear();

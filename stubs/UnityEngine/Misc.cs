@@ -1,6 +1,7 @@
-// Stand-in for the Unity engine: Time, Debug, PlayerPrefs, Resources, Input, Screen, Application, attributes.
+// Stand-in for the Unity engine: Time, Debug, PlayerPrefs, Resources, Input, Screen, Application, SystemLanguage, attributes.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Text;
 
@@ -140,6 +141,9 @@ namespace UnityEngine
 
 	public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16, WebGLPlayer = 17 }
 
+	/// <summary>The languages the game maps to its texts' codes; Unity has many more.</summary>
+	public enum SystemLanguage { English = 10, French = 14, German = 15, Italian = 21, Japanese = 22, Korean = 23, Portuguese = 28, Russian = 30, Spanish = 34, ChineseSimplified = 40, ChineseTraditional = 41 }
+
 	public static class Application
 	{
 		static string dataDir;
@@ -148,6 +152,27 @@ namespace UnityEngine
 		public static readonly List<string> openedUrls = new List<string>();
 
 		public static void OpenURL(string url) { openedUrls.Add(url); }
+
+		/// <summary>The machine's UI language (a language without a value here reads as English); the host may set another.</summary>
+		public static SystemLanguage systemLanguage { get; set; } = MachineLanguage();
+
+		internal static SystemLanguage MachineLanguage()
+		{
+			CultureInfo culture = CultureInfo.CurrentUICulture;
+			switch (culture.TwoLetterISOLanguageName)
+			{
+				case "de": return SystemLanguage.German;
+				case "es": return SystemLanguage.Spanish;
+				case "fr": return SystemLanguage.French;
+				case "it": return SystemLanguage.Italian;
+				case "ja": return SystemLanguage.Japanese;
+				case "ko": return SystemLanguage.Korean;
+				case "pt": return SystemLanguage.Portuguese;
+				case "ru": return SystemLanguage.Russian;
+				case "zh": return culture.Name.Contains("Hant") || culture.Name is "zh-TW" or "zh-HK" or "zh-MO" ? SystemLanguage.ChineseTraditional : SystemLanguage.ChineseSimplified;
+				default: return SystemLanguage.English;
+			}
+		}
 		public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
 		public static bool isPlaying => true;
 		public static string version => "1.0";

@@ -16,8 +16,6 @@ namespace UnityEngine.Analytics
 
 		static Analytics() { Engine.onReset += events.Clear; }
 
-		public static AnalyticsResult CustomEvent(string customEventName) { return CustomEvent(customEventName, null); }
-
 		public static AnalyticsResult CustomEvent(string customEventName, IDictionary<string, object> eventData)
 		{
 			events.Add(new AnalyticsEvent(customEventName, new Dictionary<string, object>(eventData ?? new Dictionary<string, object>())));

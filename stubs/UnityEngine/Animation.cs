@@ -17,7 +17,6 @@ namespace UnityEngine
 		}
 
 		public float normalizedTime { get; }
-		public float length { get { return 1; } }
 		public bool IsName(string name) { return state != null && (name == state || name.EndsWith("." + state)); }
 	}
 
@@ -38,8 +37,6 @@ namespace UnityEngine
 		public void ResetTrigger(string name) { triggers.Remove(name); }
 		public void SetBool(string name, bool value) { values[name] = value; }
 		public bool GetBool(string name) { return Get<bool>(name); }
-		public void SetFloat(string name, float value) { values[name] = value; }
-		public float GetFloat(string name) { return Get<float>(name); }
 
 		T Get<T>(string name)
 		{

@@ -6,13 +6,7 @@ namespace UnityEngine
 	{
 		public float length { get { return frequency > 0 ? (float)samples / frequency : 0; } }
 		public int samples { get; private set; }
-		public int channels { get; private set; }
 		public int frequency { get; private set; }
-
-		public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
-		{
-			return new AudioClip { name = name, samples = lengthSamples, channels = channels, frequency = frequency };
-		}
 	}
 
 	public class AudioSource : Behaviour

@@ -21,19 +21,12 @@ namespace UnityEngine
 			get { return transform.position; }
 			set { transform.position = new Vector3(value.x, value.y, transform.position.z); }
 		}
-		public float rotation
-		{
-			get { return transform.eulerAngles.z; }
-			set { Vector3 e = transform.eulerAngles; transform.eulerAngles = new Vector3(e.x, e.y, value); }
-		}
 		public void AddForce(Vector2 force, ForceMode2D mode = ForceMode2D.Force) { totalForce = totalForce + force; }
 		public void MovePosition(Vector2 position) { this.position = position; }
 	}
 
 	public class Collider2D : Behaviour
 	{
-		public Vector2 offset { get; set; }
-		public Rigidbody2D attachedRigidbody { get { return GetComponentInParent<Rigidbody2D>(); } }
 	}
 
 	public class CircleCollider2D : Collider2D { public float radius { get; set; } = 0.5f; }
@@ -42,21 +35,11 @@ namespace UnityEngine
 	public class Collision2D
 	{
 		public Collision2D() { }
-		public Collision2D(Collider2D collider, Collider2D otherCollider = null)
-		{
-			this.collider = collider;
-			this.otherCollider = otherCollider;
-		}
-		public Collider2D collider { get; }
-		public Collider2D otherCollider { get; }
-		public GameObject gameObject { get { return collider == null ? null : collider.gameObject; } }
-		public Transform transform { get { return collider == null ? null : collider.transform; } }
 	}
 
 	public class Joint2D : Behaviour
 	{
 		public Rigidbody2D connectedBody { get; set; }
-		public Rigidbody2D attachedRigidbody { get { return GetComponent<Rigidbody2D>(); } }
 	}
 
 	public class AnchoredJoint2D : Joint2D
@@ -79,7 +62,6 @@ namespace UnityEngine
 
 	public class FixedJoint2D : AnchoredJoint2D
 	{
-		public float frequency { get; set; }
 	}
 
 	public class Effector2D : Behaviour

@@ -27,7 +27,6 @@ namespace UnityEngine
 	public class AsyncOperation : YieldInstruction
 	{
 		public virtual bool isDone { get; protected internal set; }
-		public virtual float progress => isDone ? 1f : 0f;
 	}
 
 	public sealed class Coroutine : YieldInstruction

@@ -21,6 +21,5 @@ namespace UnityEngine
 		public static bool Button(string text, params GUILayoutOption[] options) { return clicks.Remove(text); }
 		public static Vector2 BeginScrollView(Vector2 scrollPosition, params GUILayoutOption[] options) { return scrollPosition; }
 		public static void EndScrollView() { }
-		public static GUILayoutOption Width(float width) { return new GUILayoutOption(); }
 	}
 }

@@ -13,7 +13,6 @@ namespace UnityEngine
 		internal bool isAsset;
 		Transform trans;
 
-		public GameObject() : this("New Game Object") { }
 		public GameObject(string name) : this(name, false) { }
 		public GameObject(string name, params Type[] components) : this(name, false)
 		{
@@ -31,7 +30,6 @@ namespace UnityEngine
 		public GameObject gameObject => this;
 		public string tag { get; set; } = "Untagged";
 		public int layer { get; set; }
-		public bool CompareTag(string tag) => this.tag == tag;
 
 		#region Activation
 		public bool activeSelf => activeSelf0;
@@ -80,14 +78,7 @@ namespace UnityEngine
 			foreach (var c in components) if (type.IsInstanceOfType(c)) return c;
 			return null;
 		}
-		public bool TryGetComponent<T>(out T component) { component = GetComponent<T>(); return component != null; }
 		public T[] GetComponents<T>() { var l = new List<T>(); Collect(l, false, true); return l.ToArray(); }
-		public Component[] GetComponents(Type type)
-		{
-			var l = new List<Component>();
-			foreach (var c in components) if (type.IsInstanceOfType(c)) l.Add(c);
-			return l.ToArray();
-		}
 
 		public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
 		public T GetComponentInChildren<T>(bool includeInactive)
@@ -106,13 +97,6 @@ namespace UnityEngine
 				if (includeInactive || t.gameObject.activeInHierarchy)
 					foreach (var c in t.gameObject.components) if (c is T r) return r;
 			return default;
-		}
-		public T[] GetComponentsInParent<T>(bool includeInactive = false)
-		{
-			var l = new List<T>();
-			for (var t = trans; t != null; t = t.parent)
-				if (includeInactive || t.gameObject.activeInHierarchy) t.gameObject.Collect(l, false, true);
-			return l.ToArray();
 		}
 
 		void Collect<T>(List<T> list, bool children, bool includeInactive, bool firstOnly = false)
@@ -141,11 +125,6 @@ namespace UnityEngine
 					if (c is MonoBehaviour mb && !mb.destroyed && Engine.Send(mb, methodName, value)) received = true;
 			if (!received && options == SendMessageOptions.RequireReceiver)
 				Debug.LogError("SendMessage " + methodName + " has no receiver!");
-		}
-		public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			SendMessage(methodName, value, SendMessageOptions.DontRequireReceiver);
-			foreach (var child in trans.children.ToArray()) child.gameObject.BroadcastMessage(methodName, value, SendMessageOptions.DontRequireReceiver);
 		}
 		#endregion
 

@@ -20,27 +20,10 @@ namespace UnityEngine
 			}
 			return Engine.StartCoroutine(this, routine, null);
 		}
-		public Coroutine StartCoroutine(string methodName) => StartCoroutine(methodName, null);
-		public Coroutine StartCoroutine(string methodName, object value)
-		{
-			var m = Engine.FindMethod(GetType(), methodName, value);
-			if (m == null) { Debug.LogError("Coroutine '" + methodName + "' couldn't be started!"); return null; }
-			var routine = (IEnumerator)m.Invoke(this, m.GetParameters().Length == 1 ? new[] { value } : null);
-			if (!isActiveOwner()) return null;
-			return Engine.StartCoroutine(this, routine, methodName);
-		}
 
 		internal bool isActiveOwner() => !destroyed && go != null && go.activeInHierarchy && !go.isAsset;
 
 		public void StopCoroutine(Coroutine routine) { if (routine != null && routine.owner == this) routine.Stop(); }
-		public void StopCoroutine(IEnumerator routine)
-		{
-			foreach (var c in Engine.coroutines) if (c.owner == this && c.root == routine) c.Stop();
-		}
-		public void StopCoroutine(string methodName)
-		{
-			foreach (var c in Engine.coroutines) if (c.owner == this && c.methodName == methodName) c.Stop();
-		}
 		public void StopAllCoroutines()
 		{
 			foreach (var c in Engine.coroutines) if (c.owner == this) c.Stop();
@@ -48,7 +31,6 @@ namespace UnityEngine
 		#endregion
 
 		#region Invoke
-		public void Invoke(string methodName, float time) { InvokeRepeating(methodName, time, -1f); }
 		public void InvokeRepeating(string methodName, float time, float repeatRate)
 		{
 			Engine.invokes.Add(new Engine.Invocation { owner = this, method = methodName, due = Time.timeD + time, rate = repeatRate });

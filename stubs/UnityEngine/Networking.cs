@@ -72,13 +72,6 @@ namespace UnityEngine.Networking
 			return request;
 		}
 
-		public static UnityWebRequest Post(string uri, Dictionary<string, string> formFields)
-		{
-			WWWForm form = new WWWForm();
-			foreach (KeyValuePair<string, string> field in formFields) form.AddField(field.Key, field.Value);
-			return Post(uri, form);
-		}
-
 		public void SetRequestHeader(string name, string value) { headers.Add(new KeyValuePair<string, string>(name, value)); }
 
 		public UnityWebRequestAsyncOperation SendWebRequest()
@@ -129,7 +122,6 @@ namespace UnityEngine
 		readonly List<KeyValuePair<string, string>> fields = new List<KeyValuePair<string, string>>();
 
 		public void AddField(string fieldName, string value) { fields.Add(new KeyValuePair<string, string>(fieldName, value ?? "")); }
-		public void AddField(string fieldName, int i) { AddField(fieldName, i.ToString()); }
 
 		public Dictionary<string, string> headers
 		{
@@ -149,7 +141,6 @@ namespace UnityEngine
 		readonly UnityWebRequest request;
 
 		public WWW(string url) : this(UnityWebRequest.Get(url)) { }
-		public WWW(string url, WWWForm form) : this(UnityWebRequest.Post(url, form)) { }
 
 		WWW(UnityWebRequest request)
 		{
@@ -158,10 +149,7 @@ namespace UnityEngine
 		}
 
 		public override bool keepWaiting { get { return false; } }
-		public bool isDone { get { return true; } }
-		public string url { get { return request.url; } }
 		public byte[] bytes { get { return request.downloadHandler.data ?? new byte[0]; } }
-		public string text { get { return request.downloadHandler.text ?? ""; } }
 		public string error { get { return request.result == UnityWebRequest.Result.Success ? null : request.error; } }
 
 		/// <summary>A Texture2D sized from the PNG header of the bytes; null when they are not a PNG.</summary>

@@ -42,7 +42,6 @@ namespace UnityEngine
 
 		#region Find
 		public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T), false);
-		public static T FindObjectOfType<T>(bool includeInactive) where T : Object => (T)FindObjectOfType(typeof(T), includeInactive);
 		public static Object FindObjectOfType(Type type) => FindObjectOfType(type, false);
 		public static Object FindObjectOfType(Type type, bool includeInactive)
 		{
@@ -56,19 +55,12 @@ namespace UnityEngine
 			foreach (var o in Engine.FindAll(typeof(T), includeInactive)) list.Add((T)o);
 			return list.ToArray();
 		}
-		public static Object[] FindObjectsOfType(Type type) => new List<Object>(Engine.FindAll(type, false)).ToArray();
 		#endregion
 
 		#region Instantiate
 		public static T Instantiate<T>(T original) where T : Object => (T)Clone(original, null, false, null, default);
 		public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Clone(original, parent, false, null, default);
-		public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object => (T)Clone(original, parent, worldPositionStays, null, default);
 		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Clone(original, null, true, position, rotation);
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object => (T)Clone(original, parent, true, position, rotation);
-		public static Object Instantiate(Object original) => Clone(original, null, false, null, default);
-		public static Object Instantiate(Object original, Transform parent) => Clone(original, parent, false, null, default);
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Clone(original, null, true, position, rotation);
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) => Clone(original, parent, true, position, rotation);
 
 		static Object Clone(Object original, Transform parent, bool worldStays, Vector3? position, Quaternion rotation)
 		{

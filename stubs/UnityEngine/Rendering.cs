@@ -75,8 +75,6 @@ namespace UnityEngine
 	public class SpriteRenderer : Renderer
 	{
 		public Sprite sprite { get; set; }
-		public Color color { get; set; } = new Color(1, 1, 1, 1);
-		public Vector2 size { get; set; } = new Vector2(1, 1);
 	}
 
 	public class MeshRenderer : Renderer { }
@@ -93,8 +91,6 @@ namespace UnityEngine
 		}
 		public float startWidth { get; set; } = 1;
 		public float endWidth { get; set; } = 1;
-		public Color startColor { get; set; } = new Color(1, 1, 1, 1);
-		public bool loop { get; set; }
 
 		public void SetPosition(int index, Vector3 position) { points[index] = position; }
 
@@ -108,7 +104,6 @@ namespace UnityEngine
 
 		public void Play(bool withChildren = true) { Set(withChildren, true, false); }
 		public void Stop(bool withChildren = true) { Set(withChildren, false, false); }
-		public void Pause(bool withChildren = true) { Set(withChildren, true, true); }
 		public void Clear(bool withChildren = true) { }
 
 		void Set(bool withChildren, bool play, bool pause)
@@ -147,7 +142,6 @@ namespace UnityEngine
 
 		public Shader shader { get; set; }
 		public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
-		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
 
 		T Get<T>(string key, T fallback)
 		{
@@ -157,10 +151,6 @@ namespace UnityEngine
 
 		public void SetTexture(string name, Texture value) { properties[name] = value; }
 		public Texture GetTexture(string name) { return Get<Texture>(name, null); }
-		public void SetColor(string name, Color value) { properties[name] = value; }
-		public Color GetColor(string name) { return Get(name, new Color(1, 1, 1, 1)); }
-		public void SetFloat(string name, float value) { properties[name] = value; }
-		public float GetFloat(string name) { return Get(name, 0f); }
 		public void SetTextureOffset(string name, Vector2 value) { properties[name + "_ST.offset"] = value; }
 		public Vector2 GetTextureOffset(string name) { return Get(name + "_ST.offset", new Vector2(0, 0)); }
 		public void SetTextureScale(string name, Vector2 value) { properties[name + "_ST.scale"] = value; }
@@ -189,8 +179,6 @@ namespace UnityEngine
 			height = BinaryPrimitives.ReadInt32BigEndian(data.AsSpan(20));
 			return true;
 		}
-
-		public void Apply() { }
 	}
 
 	public class Sprite : Object
@@ -218,8 +206,5 @@ namespace UnityEngine
 	public class TextMesh : Component
 	{
 		public string text { get; set; } = "";
-		public Color color { get; set; } = new Color(1, 1, 1, 1);
-		public int fontSize { get; set; }
-		public TextAnchor anchor { get; set; }
 	}
 }

@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine: UnityEngine.SceneManagement. The stand-in has one scene and no scene files:
-// LoadScene only makes the named scene the active one and raises sceneLoaded; no objects are loaded or destroyed.
+// LoadScene only makes the scene of that build index the active one and raises sceneLoaded; no objects are loaded or destroyed.
 using UnityEngine.Events;
 
 namespace UnityEngine.SceneManagement
@@ -25,8 +25,6 @@ namespace UnityEngine.SceneManagement
 
 		public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
 
-
-		public static void LoadScene(string sceneName, LoadSceneMode mode = LoadSceneMode.Single) { Load(new Scene(sceneName, active.name == sceneName ? active.buildIndex : -1), mode); }
 		public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode = LoadSceneMode.Single) { Load(new Scene("Scene" + sceneBuildIndex, sceneBuildIndex), mode); }
 
 		static void Load(Scene scene, LoadSceneMode mode)

@@ -10,7 +10,6 @@ namespace UnityEngine
 	public class CanvasGroup : Behaviour
 	{
 		public float alpha { get; set; } = 1;
-		public bool interactable { get; set; } = true;
 	}
 }
 
@@ -27,17 +26,13 @@ namespace UnityEngine.UI
 
 	public class Image : MaskableGraphic
 	{
-		public enum Type { Simple, Sliced, Tiled, Filled }
 		public Sprite sprite { get; set; }
-		public Type type { get; set; }
 		public float fillAmount { get; set; } = 1;
 	}
 
 	public class Text : MaskableGraphic
 	{
 		public virtual string text { get; set; } = "";
-		public int fontSize { get; set; } = 14;
-		public TextAnchor alignment { get; set; }
 	}
 
 	public class Selectable : MonoBehaviour
@@ -56,8 +51,6 @@ namespace UnityEngine.UI
 		[System.Serializable] public class ScrollRectEvent : UnityEvent<Vector2> { }
 		Vector2 position;
 		public RectTransform content { get; set; }
-		public bool horizontal { get; set; } = true;
-		public bool vertical { get; set; } = true;
 		public Vector2 velocity { get; set; }
 		public ScrollRectEvent onValueChanged { get; set; } = new ScrollRectEvent();
 		public Vector2 normalizedPosition

@@ -35,7 +35,6 @@ namespace Example
 		public HomeController homeController;
 		public RotatingStars rotatingStars;
 		public Cover cover;
-		public UICamera uiCamera;
 		public Sprite[] backgrounds;
 		#endregion
 
@@ -178,7 +177,7 @@ namespace Example
 			// The UI camera and the cover panels around the layout.
 			GameObject ui = Go("UICamera", mg);
 			Add<Camera>(ui).orthographicSize = 4.8f;
-			uiCamera = Add<UICamera>(ui);
+			Add<UICamera>(ui);
 			cover = Add<Cover>(Go("Cover", mg));
 			cover.left = Add<RectTransform>(Go("Left", cover.gameObject));
 			cover.right = Add<RectTransform>(Go("Right", cover.gameObject));

@@ -304,6 +304,7 @@ public class GameJobsTests : TestBase, IDisposable
 		Assert.Equal(PANEL.GAME_SELECTION, PanelManager.Instance.type);
 		Assert.True(s.home.activeSelf);
 		Assert.False(s.gameover.gameObject.activeSelf);
+		Assert.False(TalnetroGameConnector.Instance.MiniGameManager.GameHasPriority());
 		Assert.Empty(Engine.Exceptions);
 	}
 

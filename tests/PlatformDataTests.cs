@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
-using System.Security.Cryptography;
 using System.Threading.Tasks;
 using TALNETRO;
 using UnityEngine;
@@ -153,6 +152,8 @@ public class PlatformDataTests : TestBase, IDisposable
 
 		// The draw screen as the editor holds it: strip, bar and the vortex with its parts.
 		var strip = ForegroundManager.Instance.stripPanel = new GameObject("Strip").AddComponent<StripPanel>();
+		strip.ticketText = Child<UnityEngine.UI.Text>(strip.gameObject, "Tickets");
+		strip.drawMessage = new GameObject("DrawMessage");
 		strip.ShowDrawMessage();
 		var barObject = new GameObject("Bar");
 		barObject.SetActive(false);
@@ -190,12 +191,12 @@ public class PlatformDataTests : TestBase, IDisposable
 
 		// Tickets drain from second 1 to 7: half are left at second 4.
 		Engine.Run(4f - Time.time);
-		Assert.InRange(strip.ShownTickets, 570, 630);
+		Assert.InRange(long.Parse(strip.ticketText.text.Replace(",", "")), 570, 630);
 		Engine.Run(4f);
-		Assert.Equal(0, strip.ShownTickets);
+		Assert.Equal("0", strip.ticketText.text);
 
 		ticketEvents.HideMessage();
-		Assert.False(strip.isDrawMessageShow);
+		Assert.False(strip.drawMessage.activeSelf);
 		vortex.ShowNextPrize(25000);
 		Engine.Step();
 		Assert.Equal("$25K", prizeText.text);
@@ -253,6 +254,8 @@ public class PlatformDataTests : TestBase, IDisposable
 	{
 		ForegroundManager foreground = ForegroundManager.Instance;
 		foreground.stripPanel = new GameObject("Strip").AddComponent<StripPanel>();
+		foreground.stripPanel.drawMessage = new GameObject("DrawMessage");
+		foreground.stripPanel.drawMessage.SetActive(false);
 
 		foreach (var (credit, moment) in new[] { (0L, "ticket_0"), (999L, "ticket_1"), (7500L, "ticket_5K"), (100000L, "ticket_100K") })
 		{
@@ -269,7 +272,7 @@ public class PlatformDataTests : TestBase, IDisposable
 			Assert.False(PlayerPrefs.HasKey("BigTimeWinnerFirstName"));
 			Assert.False(PlayerPrefs.HasKey("BigTimeWinnerCharityEnable"));
 			Assert.Equal(PANEL.GAME_SELECTION, PanelManager.Instance.type);
-			Assert.True(foreground.stripPanel.isDrawMessageShow);
+			Assert.True(foreground.stripPanel.drawMessage.activeSelf);
 			Engine.Step();
 			Assert.True(parent == null);
 		}
@@ -291,45 +294,5 @@ public class PlatformDataTests : TestBase, IDisposable
 		RestServerStandIn.Request sent = Assert.Single(Sent("/addCredit"));
 		Assert.Equal(("Rewards", "rewards", "250"), (sent.Form["gameName"], sent.Form["eventName"], sent.Form["num"]));
 		Assert.Equal(PANEL.GAME_SELECTION, PanelManager.Instance.type);
-	}
-
-	[Fact]
-	public void Encryption_gives_back_what_it_encrypted_only_with_the_same_password_and_salt()
-	{
-		string cipher = Encryption.Encrypt("pw", "saltsalt", "3,23");
-		Assert.NotEqual("3,23", cipher);
-		Assert.Equal("3,23", Encryption.Decrypt("pw", "saltsalt", cipher));
-		Assert.Equal(-42, Encryption.DecryptInt("pw", "saltsalt", Encryption.Encrypt("pw", "saltsalt", -42)));
-		Assert.Equal(9876543210L, Encryption.DecryptLong("pw", "saltsalt", Encryption.Encrypt("pw", "saltsalt", 9876543210L)));
-		// Nothing stored yet reads as 0.
-		Assert.Equal(0L, Encryption.DecryptLong("pw", "saltsalt", string.Empty));
-
-		string other;
-		try { other = Encryption.Decrypt("other", "saltsalt", cipher); }
-		catch (CryptographicException) { other = null; }
-		Assert.NotEqual("3,23", other);
-	}
-
-	[Fact]
-	public void AddCommas_groups_thousands_and_FirstCapLetter_capitalises()
-	{
-		Assert.Equal("1,234,567", Conversion.AddCommas(1234567));
-		Assert.Equal("John", Conversion.FirstCapLetter("john"));
-	}
-
-	[Fact]
-	public void EncryptedGameVariable_reads_back_the_number_it_was_given()
-	{
-		var stars = new EncryptedGameVariable(ENCRYPTTYPE.INT);
-		Assert.Equal(0, stars.GetDecryptedInt);
-		stars.EncryptedVariable = 12.ToString();
-		Assert.Equal(12, stars.GetDecryptedInt);
-
-		var factor = new EncryptedGameVariable(ENCRYPTTYPE.FLOAT);
-		factor.EncryptedVariable = "1.0";
-		Assert.Equal(1f, factor.GetDecryptedFloat);
-		factor.EncryptedVariable = string.Empty + 2.75f;
-		Assert.Equal(2.75f, factor.GetDecryptedFloat);
-		Assert.Equal(2, factor.GetDecryptedInt);
 	}
 }

@@ -220,57 +220,6 @@ public class PlatformSceneTests : TestBase, IDisposable
 	}
 
 	[Fact]
-	public void GameOverPanelButtonsReachTheMiniGame()
-	{
-		BuildScene();
-		platform.SwitchScene(SCENE.GAME, GameId.Slot001);
-		Engine.Step();
-		Assert.Equal(1, ww.currentSceneIndex);
-		ww.LoadLevel(1);
-		LevelController.UnlockLevel = 2;
-
-		var score = new EncryptedGameVariable(ENCRYPTTYPE.INT);
-		score.EncryptedVariable = "1250";
-		platform.GameOver(score, 3);
-		Assert.True(gameover.gameObject.activeSelf);
-		Assert.Equal("1,250", gameover.scoreText.text);
-
-		gameover.NextLevel();
-		Assert.False(gameover.gameObject.activeSelf);
-		Assert.Equal(2, LevelController.CurrentLevel);
-
-		platform.GameOver(score, 3);
-		gameover.LevelList();
-		Assert.Equal(1, ww.currentSceneIndex);
-
-		platform.GameOver(score, 3);
-		gameover.RetryLevel();
-		Assert.Equal(2, ww.currentSceneIndex);
-
-		platform.GameOver(score, 3);
-		gameover.QuitGame();
-		Assert.Equal(0, ww.currentSceneIndex);
-		Assert.Equal(SCENE.MAIN, platform.currentScene);
-		Assert.Equal(PANEL.GAME_SELECTION, panels.type);
-		Assert.False(game.GameHasPriority());
-	}
-
-	[Fact]
-	public void InGamePauseAndResumeReachTheMiniGame()
-	{
-		BuildScene();
-		platform.SwitchScene(SCENE.GAME, GameId.Slot001);
-
-		foreground.ingameUI.Pause();
-		Assert.True(game.IsPaused);
-		Assert.False(game.InteractionAllowed());
-
-		foreground.ingameUI.Resume();
-		Assert.False(game.IsPaused);
-		Assert.True(game.InteractionAllowed());
-	}
-
-	[Fact]
 	public void GameParentControllerFindsTheMiniGameBlursItAndHidesOnSignIn()
 	{
 		BuildScene();

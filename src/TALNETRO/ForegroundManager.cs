@@ -218,19 +218,6 @@ namespace TALNETRO
         public GameObject drawMessage;
 
         private long _tickets;
-        private long _shownTickets;
-        private bool _isDrawMessageShow;
-
-        // The ticket count on the strip.
-        public long ShownTickets
-        {
-            get { return _shownTickets; }
-        }
-
-        public bool isDrawMessageShow
-        {
-            get { return _isDrawMessageShow; }
-        }
 
         void Awake()
         {
@@ -271,21 +258,18 @@ namespace TALNETRO
 
         public void ShowDrawMessage()
         {
-            _isDrawMessageShow = true;
             if (drawMessage != null)
                 drawMessage.SetActive(true);
         }
 
         public void HideDrawMessage()
         {
-            _isDrawMessageShow = false;
             if (drawMessage != null)
                 drawMessage.SetActive(false);
         }
 
         private void SetShownTickets(long tickets)
         {
-            _shownTickets = tickets;
             if (ticketText != null)
                 ticketText.text = Conversion.AddCommas(tickets);
         }

@@ -31,8 +31,8 @@ public class UseLineRenderer : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Removes the line and the rope's links. Like every Destroy, the links go at the end of the
-	/// frame, so listeners of the cut can still read them now.
+	/// Removes the line and the rope's links; like every Destroy, the links go at the end of the
+	/// frame. A cut alone leaves them; only a candy letting go of all its ropes calls this.
 	/// </summary>
 	public void Disappear()
 	{

@@ -128,14 +128,14 @@ public class Character : MonoBehaviour
     IEnumerator RotateLights()
     {
         // currentSpeed eases toward rotationSpeed, gaining 0.06 or losing 0.02 per frame, and
-        // never goes above 1. From 0, speed 1 is reached in 17 frames, and falling back to 0 takes
-        // 50 frames.
+        // never goes above rotationSpeed. From 0, speed 1 is reached in 17 frames, and falling back
+        // to 0 takes 50 frames.
         float currentSpeed = 0f;
         while (true)
         {
             if(currentSpeed < rotationSpeed)
             {
-                currentSpeed = Mathf.Min(currentSpeed + 0.06f, 1f);
+                currentSpeed = Mathf.Min(currentSpeed + 0.06f, rotationSpeed);
             }
             else if(currentSpeed > rotationSpeed)
             {

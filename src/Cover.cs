@@ -17,9 +17,16 @@ public class Cover : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
         UpdateCover();
-        // Recomputes whenever the screen size changes, e.g. on rotation.
+        // Recomputes whenever the screen size changes, e.g. on rotation. Removed first, so a scene
+        // load before Start doesn't leave it subscribed twice.
+        UICamera.instance.onScreenSizeChanged -= UpdateCover;
         UICamera.instance.onScreenSizeChanged += UpdateCover;
 	}
+
+    void OnDestroy()
+    {
+        UICamera.instance.onScreenSizeChanged -= UpdateCover;
+    }
 
     void OnEnable()
     {
@@ -33,6 +40,7 @@ public class Cover : MonoBehaviour {
 
     void OnLevelFinishedLoading(Scene scene, LoadSceneMode mode)
     {
+        UICamera.instance.onScreenSizeChanged -= UpdateCover;
         UICamera.instance.onScreenSizeChanged += UpdateCover;
     }
 

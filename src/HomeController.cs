@@ -11,7 +11,7 @@ public class HomeController : BaseController
         Start();
 		 if (rotateRoutine != null)
 			StopCoroutine(rotateRoutine);
-		StartCoroutine(RotateLights());
+		rotateRoutine = StartCoroutine(RotateLights());
     }
 
 	/// <summary>

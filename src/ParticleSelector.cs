@@ -9,10 +9,12 @@ public class ParticleSelector : MonoBehaviour {
 	public GameObject[] splineParticleSystems;		
 	#endregion
 
+	private Vector2 scrollPosition;
+
 	#region MONOBEHAVIOUR_METHODS
 				
 	void OnGUI() {
-        GUILayout.BeginScrollView(Vector2.zero);
+        scrollPosition = GUILayout.BeginScrollView(scrollPosition);
 		foreach(GameObject fx in splineParticleSystems) {
 			if(GUILayout.Button(fx.name)) {
                 foreach (GameObject fxs in splineParticleSystems)

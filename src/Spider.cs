@@ -143,5 +143,6 @@ public class Spider : MonoBehaviour
 		{
 			suspension.onRopeCreated -= OnRopeCreated;
 		}
+		MainController.instance.onRopeCut -= OnRopeCut;
 	}
 }

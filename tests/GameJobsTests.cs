@@ -621,6 +621,12 @@ public class GameJobsTests : TestBase, IDisposable
 		Assert.Equal(400, s.cover.left.sizeDelta.x);
 		Assert.Equal(800, s.cover.above.sizeDelta.y);
 
+		// After a scene load it still updates once: a gap wider than the panel widens it to the gap.
+		UnityEngine.SceneManagement.SceneManager.LoadScene(0);
+		Screen.SetSize(200, 1600);
+		Engine.Step();
+		Assert.Equal(420, s.cover.left.sizeDelta.x);
+
 		Screen.SetSize(720, 1600);
 		Engine.Step();
 		Assert.True(s.cover.left.gameObject.activeSelf);

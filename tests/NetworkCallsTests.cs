@@ -300,7 +300,7 @@ public class NetworkCallsTests : NetworkTestBase
 	[InlineData("BankWithDraw", 1, "err_request; fail False")]
 	[InlineData("CashClaim", 1, "fail False")]
 	[InlineData("CheckBonusCredit", 8, "bonus_already_used; fail False")]
-	[InlineData("CheckBonusCredit", 3, "")]
+	[InlineData("CheckBonusCredit", 3, "fail False")]
 	[InlineData("CheckVersion", 1, "version_available*; ok d1")]
 	[InlineData("EnterReferralCode", 1, "ref_invalid_code; fail False")]
 	[InlineData("EnterReferralCode fb", 1, "fail False")]

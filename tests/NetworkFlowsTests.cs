@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using SmartLocalization;
 using TALNETRO;
@@ -80,7 +81,17 @@ public class NetworkFlowsTests : NetworkTestBase
 	[Fact]
 	public void GetAvgTickets_sets_the_pots_average_rounded()
 	{
-		Assert.Equal("ok 12.6", Run("GetAvgTickets", 200, 0, "12.6"));
+		// The server's decimal point is read as such on a device whose locale writes a comma.
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+		try
+		{
+			Assert.Equal("ok 12.6", Run("GetAvgTickets", 200, 0, "12.6"));
+		}
+		finally
+		{
+			CultureInfo.CurrentCulture = culture;
+		}
 		Assert.Equal(13, Pots.Instance.AvgTicket);
 	}
 
@@ -95,7 +106,7 @@ public class NetworkFlowsTests : NetworkTestBase
 	public void SocialText_sets_the_share_texts_and_shows_the_messages_in_turn()
 	{
 		Constants.FACEBOOK_TEXT = Constants.TWITTER_TEXT = "";
-		string data = "{\"dtext\":[{\"name\":\"Facebook\",\"text\":\"F1\"},{\"name\":\"twitter\",\"text\":\"T1\"}],\"umessages\":[" +
+		string data = "{\"dtext\":[{\"name\":\"Facebook\",\"text\":\"F1\"},{\"name\":\"twitter\",\"text\":\"T1\"}],\"umessages\":[{\"popup\":false}," +
 			"{\"popup\":true,\"reward\":30},{\"popup\":true,\"reward\":0,\"message\":\"Hi\",\"subject\":\"S\",\"buttonText\":\"Go\",\"buttonLink\":\"app://news\"},{\"popup\":false}]}";
 		Assert.Equal("ok " + data + "; watched_video*; Hi", Run("SocialText", 200, 0, data));
 		Assert.Equal(("F1", "T1"), (Constants.FACEBOOK_TEXT, Constants.TWITTER_TEXT));

@@ -147,6 +147,8 @@ public class PlatformDataTests : TestBase, IDisposable
 		string url;
 		HttpListener pictures = ServePng(200, 100, out url);
 		PlayerPrefs.SetString("BigTimeWinnerImageUrl", url);
+		HttpListener charityPicture = ServePng(100, 200, out url);
+		PlayerPrefs.SetString("BigTimeWinnerCharityImageUrl", url);
 		Constants.IS_DRAWING = true;
 		server.Answer("getUserInfoPot", data: "{\"lastDrawCredit\": 12000, \"drawViewed\": true}");
 
@@ -178,6 +180,7 @@ public class PlatformDataTests : TestBase, IDisposable
 		Engine.Step();
 		Engine.Step();
 		pictures.Close();
+		charityPicture.Close();
 
 		// A full name of 25 or more characters keeps the last name's initial.
 		Assert.Equal("Jonathan C.", name.text);
@@ -218,6 +221,9 @@ public class PlatformDataTests : TestBase, IDisposable
 			ticketEvents.UpdateImage();
 			Assert.Equal("Unicef", name.text);
 			Assert.Equal("$1,000", quote.text);
+			// The charity's 100x200 picture shows with its own crop.
+			Assert.Equal(new Vector2(1f, 0.5f), material.GetTextureScale("_MainTex"));
+			Assert.Equal(new Vector2(0f, 0.25f), material.GetTextureOffset("_MainTex"));
 			Assert.True(IsPlaying(bar.animator, "barFadeInCharity"));
 			Assert.Equal("And the charity is...", bar.line1.GetComponent<TextMesh>().text);
 			ticket.Play("Finished");

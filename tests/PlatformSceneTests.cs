@@ -270,17 +270,19 @@ public class PlatformSceneTests : TestBase, IDisposable
 		go.SetActive(true);
 		Assert.True(go.activeSelf);
 
-		bool started = false;
-		TalnetroGameConnector._onStartGame += () => started = true;
+		int started = 0, handed = 0;
+		TalnetroGameConnector._onStartGame += () => started++;
 		TalnetroGameConnector.Instance.SetDelegates();
+		// Handlers handed in are attached; the connector's own are not added a second time.
+		TalnetroGameConnector.Instance.SetDelegates(() => handed++, null, null, null);
 		// Still loading: the click does nothing.
 		button.ClickButton();
 		Assert.Equal(SCENE.LOAD, platform.currentScene);
-		Assert.False(started);
+		Assert.Equal(0, started);
 
 		Engine.Step();
 		button.ClickButton();
 		Assert.Equal(SCENE.GAME, platform.currentScene);
-		Assert.True(started);
+		Assert.Equal((1, 1), (started, handed));
 	}
 }

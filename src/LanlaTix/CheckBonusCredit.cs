@@ -45,6 +45,12 @@ namespace LanlaTix
                     }
                 });
 				break;
+			default:
+				if (OnCallFailed != null)
+				{
+					OnCallFailed(_restType, false);
+				}
+				break;
 			}
 		}
 

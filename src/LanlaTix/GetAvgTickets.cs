@@ -29,7 +29,7 @@ namespace LanlaTix
 		{
 			if (_responseCode == 0)
 			{
-				long avgTicks = Mathf.RoundToInt(float.Parse(_responseData));
+				long avgTicks = Mathf.RoundToInt(float.Parse(_responseData, System.Globalization.CultureInfo.InvariantCulture));
 				Pots.Instance.AvgTicket = avgTicks;
 
 				if (OnCallSucceed != null)

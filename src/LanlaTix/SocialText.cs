@@ -92,6 +92,8 @@ namespace LanlaTix
 					TextAnchor.UpperCenter);
 				}
 			}
+			else if (count + 1 < msgInfos.Length)
+				CheckPopup(msgInfos, count + 1);
 		}
 
 		private void SetSocialText(SocialTextInfo[] sText)

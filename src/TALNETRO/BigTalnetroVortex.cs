@@ -41,6 +41,8 @@ namespace TALNETRO
         private bool _isDrawEnd;
         private bool _readyForPrize;
         private Texture2D charityImage;
+        private Vector2 charityScale = Vector2.one;
+        private Vector2 charityOffset = Vector2.zero;
 
         void Awake() {
 			_talnetroWithStar = transform.Find("Winrs_With_Stars").GetComponent<Animator>();
@@ -158,18 +160,18 @@ namespace TALNETRO
                 if (fbtexture.width > fbtexture.height)
                 {
                     float ratio = (float)fbtexture.width / (float)fbtexture.height;
-                    // This sets the crop on the shared material used by the winner photo, not just
-                    // the charity image.
-                    facebookImage.sharedMaterial.SetTextureScale("_MainTex", new Vector2(1f / ratio, 1));
+                    // The crop is kept for the charity image and set on the shared material only
+                    // when UpdateWinner shows it, so the winner photo keeps its own crop.
+                    charityScale = new Vector2(1f / ratio, 1);
                     float offset = (1f - 1f / ratio) / 2f;
-                    facebookImage.sharedMaterial.SetTextureOffset("_MainTex", new Vector2(offset, 0));
+                    charityOffset = new Vector2(offset, 0);
                 }
                 else
                 {
                     float ratio = (float)fbtexture.height / (float)fbtexture.width;
-                    facebookImage.sharedMaterial.SetTextureScale("_MainTex", new Vector2(1, 1f / ratio));
+                    charityScale = new Vector2(1, 1f / ratio);
                     float offset = (1f - 1f / ratio) / 2f;
-                    facebookImage.sharedMaterial.SetTextureOffset("_MainTex", new Vector2(0, offset));
+                    charityOffset = new Vector2(0, offset);
                 }
                 charityImage = fbtexture;
             }
@@ -236,6 +238,7 @@ namespace TALNETRO
             }
             else
             {                
+                ticketInfoText.gameObject.SetActive(true);
                 ticketInfoText.text = "$" + Conversion.AddCommas(prize);  
             }
 
@@ -254,6 +257,8 @@ namespace TALNETRO
                 long prize = System.Convert.ToInt64(PlayerPrefs.GetString("BigTimeWinnerCharityPrize", string.Empty));
                 SetName(first, last, prize);
             }
+            facebookImage.sharedMaterial.SetTextureScale("_MainTex", charityScale);
+            facebookImage.sharedMaterial.SetTextureOffset("_MainTex", charityOffset);
             facebookImage.sharedMaterial.mainTexture = charityImage; 
 			_talnetroBarFade.UpdateCharityText ();
         }

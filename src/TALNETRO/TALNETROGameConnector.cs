@@ -76,10 +76,10 @@ namespace TALNETRO
 
         public void SetDelegates(Scene.OnStartGame onStartGame, Scene.OnRestart onRestart, Scene.OnPause onPause, Scene.OnQuitGame onQuitGame)
         {
-			Scene.onRestart += _onRestart;
-			Scene.onPause += _onPause;
-			Scene.onStartGame += _onStartGame;
-			Scene.onQuitGame += _onQuitGame;
+			Scene.onRestart += onRestart;
+			Scene.onPause += onPause;
+			Scene.onStartGame += onStartGame;
+			Scene.onQuitGame += onQuitGame;
 			Scene.onLevelList += _onLevelList;
 			Scene.onRetryLevel += _onRetryLevel;
 			Scene.onNextLevel += _onNextLevel;

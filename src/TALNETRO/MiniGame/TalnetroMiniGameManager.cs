@@ -679,8 +679,7 @@ namespace TALNETRO.MiniGame
 		// MiniGame Events
 		protected void AwardTicketEvent(string eventName, Vector3 tilePosition = default(Vector3), bool showTickets = false)
 		{
-			// Always passes true for showing tickets, whatever showTickets holds.
-			TalnetroGameConnector.Instance.AddEventToScoreWithPosition(eventName, tilePosition, true);
+			TalnetroGameConnector.Instance.AddEventToScoreWithPosition(eventName, tilePosition, showTickets);
 		}
 
 		public void CompletedTutorial()

@@ -173,13 +173,14 @@ public abstract class NetworkTestBase : TestBase, IDisposable
 		return server.Requests.Where(q => q.Path == path).ToList();
 	}
 
+	/// <summary>Bound and never listening: the port stays taken, so no test server gets it, and a connection is refused.</summary>
+	static Socket closedPort;
+
 	static string ClosedPortUrl()
 	{
-		TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-		probe.Start();
-		int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-		probe.Stop();
-		return "http://127.0.0.1:" + port + "/";
+		closedPort = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
+		closedPort.Bind(new IPEndPoint(IPAddress.Loopback, 0));
+		return "http://127.0.0.1:" + ((IPEndPoint)closedPort.LocalEndPoint).Port + "/";
 	}
 	#endregion
 }
